@@ -1,0 +1,13 @@
+namespace CRUISE.GUI.Designer
+{
+	/// <summary>
+	/// Has no members beyond an empty constructor.
+	/// </summary>
+	internal class DesignerHost
+	{
+		public DesignerHost()
+		{
+		}
+
+	}
+}

@@ -1,0 +1,47 @@
+using System;
+using System.Xml;
+
+namespace CRUISE.IO
+{
+    public class MetaData
+    {
+        private string _Name;
+        private string _Value;
+        /// <summary>
+        /// Called for every node read, including the node that ends the loop.
+        /// </summary>
+        protected virtual void InternalParse(XmlTextReader r)
+        {
+        }
+        public string Name
+        {
+            get { return _Name; }
+        }
+        public string Value
+        {
+            get { return _Value; }
+        }
+        public MetaData(XmlTextReader r)
+        {
+            Parse(r);
+        }
+        /// <summary>
+        /// Attributes come from the current element. The reader then advances until end of input or
+        /// a node named "metadata" (case-insensitive).
+        /// </summary>
+        public void Parse(XmlTextReader r)
+        {
+            InternalParseAttributes(r);
+            do
+            {
+                r.Read();
+                InternalParse(r);
+             } while (!r.EOF && r.Name.ToLower() != "metadata");
+        }
+        protected virtual void InternalParseAttributes(XmlTextReader r)
+        {
+            _Name = r.GetAttribute("Name");
+            _Value = r.GetAttribute("Value");
+        }
+    }
+}

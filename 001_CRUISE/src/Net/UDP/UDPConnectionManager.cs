@@ -1,0 +1,153 @@
+using System;
+using System.IO;
+using System.Collections.Generic;
+using System.Linq;
+
+using System.Net;
+using System.Net.Sockets;
+using System.Diagnostics;
+
+namespace CRUISE.Net.UDP
+{
+    /// <summary>
+    /// Receives datagrams on one bound socket with a single reusable async event, so only one
+    /// receive is outstanding at a time.
+    /// </summary>
+    public class UDPConnectionManager : IConnectionManager
+    {
+        SocketAsyncEventArgs _Event = new SocketAsyncEventArgs();
+        Socket _Incoming;
+        IPEndPoint _LocalEP;
+
+        ushort _BufferSize = 40960;
+        short _HeaderSize = 12;
+
+        Dictionary<int, UDPClient> _Clients = new Dictionary<int, UDPClient>();
+
+        Dictionary<ulong, long> _RecentPackets = new Dictionary<ulong, long>();
+
+        Dictionary<ulong, Message> _Packets = new Dictionary<ulong, Message>();
+
+
+        Dictionary<ulong, KeyValuePair<IPEndPoint, byte[][]>> _ReliableCache = new Dictionary<ulong, KeyValuePair<IPEndPoint, byte[][]>>();
+
+        Stopwatch _Timer = new Stopwatch();
+
+        public UDPConnectionManager(IPEndPoint local, ushort buffersize)
+        {
+            _LocalEP = local;
+            _Timer.Start();
+
+            _BufferSize = buffersize;
+
+            _Incoming = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+            _Incoming.Bind(local);
+
+            _Event = new SocketAsyncEventArgs();
+            _Event.Completed += new EventHandler<SocketAsyncEventArgs>(_Event_Completed);
+            // The buffer is the payload size plus header room; a datagram larger than this is cut
+            // short and then fails to parse as malformed.
+            _Event.SetBuffer(new byte[_BufferSize + _HeaderSize], 0, _BufferSize + _HeaderSize);
+
+            BeginReceive();
+        }
+
+        private void BeginReceive()
+        {
+            // Reset before each receive so the sender address filled in by the previous datagram
+            // is not reused.
+            _Event.RemoteEndPoint = new IPEndPoint(IPAddress.Any, 0);
+            _Incoming.ReceiveFromAsync(_Event);
+        }
+
+        void _Event_Completed(object sender, SocketAsyncEventArgs e)
+        {
+            if (e.SocketError == SocketError.Success)
+            {
+                List<Message> messages = new List<Message>();
+
+                try
+                {
+                    MemoryStream data = new MemoryStream(e.Buffer, 0, e.BytesTransferred);
+                    BinaryReader read = new BinaryReader(data);
+
+                    // The first byte is the message count, so one datagram carries at most 255
+                    // messages.
+                    int count = read.ReadByte();
+
+                    for (int i = 0; i < count; i++)
+                    {
+                        messages.Add(Message.Read(read));
+                    }
+                }
+                catch (Exception ex)
+                {
+                    // A bad datagram is dropped as a whole, and receiving restarts so one sender
+                    // cannot stop the loop.
+                    Console.WriteLine("Malformed packet from {0}: {1}", e.RemoteEndPoint, ex.Message);
+                    BeginReceive();
+                    return;
+                }
+
+                EndPoint ep = e.RemoteEndPoint;
+                UDPClient client = null;
+                // Clients are keyed by the endpoint hash, so two endpoints with equal hashes would
+                // share one client.
+                int h = ep.GetHashCode();
+                if (!_Clients.ContainsKey(h))
+                {
+                    client = new UDPClient((IPEndPoint)ep, this);
+                    _Clients[h] = client;
+                    OnClientConnected(client);
+                }
+                else
+                {
+                    client = _Clients[h];
+                }
+
+                // Re-armed before dispatching, so handlers may run while the next receive is
+                // pending. The event's buffer is reused, but the messages have already been read
+                // out of it.
+                BeginReceive();
+
+                foreach (Message msg in messages)
+                {
+                    client.ReceiveMessage(msg);
+                }
+            }
+            else
+            {
+                // After a socket error, receiving is not restarted.
+                Console.WriteLine("Socket Error {0}", e.SocketError);
+            }
+        }
+
+
+        public event EventHandler<ClientConnectedEventArgs> ClientConnected;
+        private void OnClientConnected(UDPClient client)
+        {
+            if (ClientConnected != null)
+                ClientConnected(this, new ClientConnectedEventArgs(client));
+        }
+
+        public void Send(byte[] data, IPEndPoint ep)
+        {
+            _Incoming.SendTo(data, ep);
+        }
+
+
+        #region IConnectionManager Members
+
+        public IClient Connect(IPEndPoint a)
+        {
+            UDPClient newclient = new UDPClient(a, this);
+            // Add throws if this endpoint is already known, for example after it has sent a
+            // datagram first.
+            _Clients.Add(a.GetHashCode(), newclient);
+            OnClientConnected(newclient);
+            return newclient;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,219 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using CRUISE.Math3D;
+using CRUISE.Rendering.SVG.Attribs;
+
+namespace CRUISE.Rendering.SVG.Shapes
+{
+    class Path : BasicShape
+    {
+        private static AttribBase[] _Attribs = new AttribBase[]{
+            new CRUISE.Rendering.SVG.Attribs.Core(),
+            new CRUISE.Rendering.SVG.Attribs.Conditional(),
+            new CRUISE.Rendering.SVG.Attribs.Style(),
+            new CRUISE.Rendering.SVG.Attribs.Paint(),
+            new CRUISE.Rendering.SVG.Attribs.Color(),
+            new CRUISE.Rendering.SVG.Attribs.Opacity(),
+            new CRUISE.Rendering.SVG.Attribs.Graphics(),
+            new CRUISE.Rendering.SVG.Attribs.Marker(),
+            new CRUISE.Rendering.SVG.Attribs.Clip(),
+            new CRUISE.Rendering.SVG.Attribs.Mask(),
+            new CRUISE.Rendering.SVG.Attribs.Filter(),
+            new CRUISE.Rendering.SVG.Attribs.GraphicalEvents(),
+            new CRUISE.Rendering.SVG.Attribs.Cursor(),
+            new CRUISE.Rendering.SVG.Attribs.External()
+    };
+
+      public override AttribBase[] OtherAttribs
+      {
+        get { return _Attribs; }
+
+      }
+
+      public override string GetAttribList()
+      {
+        return "d,pathLength,transform";
+      }
+
+      static int count = 0;
+      /// <summary>
+      /// Params are read in fixed strides per command; a count not divisible by the stride reads
+      /// past the end and throws.
+      /// </summary>
+      protected override void _Render(SVGBrush brush)
+      {
+        count++;
+        PathOp[] po = Parse(brush.Attribs["d"]);
+        foreach (PathOp op in po)
+        {
+          switch (op.Command)
+          {
+            // Only the first pair is used, so any extra coordinate pairs after a move are ignored
+            // rather than drawn as lines.
+            case "M":
+              brush.MoveTo(new Point(op.Params[0], op.Params[1]), false);
+              break;
+            case "m":
+              brush.MoveTo(new Point(op.Params[0], op.Params[1]), true);
+              break;
+            case "L":
+              for (int i = 0; i < op.Params.Count; i += 2)
+              {
+                brush.LineTo(op.Params[i], op.Params[i + 1], false);
+              }
+              break;
+            case "l":
+              for (int i = 0; i < op.Params.Count; i += 2)
+              {
+                brush.LineTo(op.Params[i], op.Params[i + 1], true);
+              }
+              break;
+            case "C":
+              for (int i = 0; i < op.Params.Count; i += 6)
+              {
+                brush.CubicCurve(op.Params[i], op.Params[i + 1], op.Params[i + 2], op.Params[i + 3], op.Params[i + 4], op.Params[i + 5], false);
+              }
+              break;
+            case "c":
+              for (int i = 0; i < op.Params.Count; i += 6)
+              {
+                brush.CubicCurve(op.Params[i], op.Params[i + 1], op.Params[i + 2], op.Params[i + 3], op.Params[i + 4], op.Params[i + 5], true);
+              }
+              break;
+            case "Q":
+              for (int i = 0; i < op.Params.Count; i += 4)
+              {
+                brush.QuadraticCurve(op.Params[i], op.Params[i + 1], op.Params[i + 2], op.Params[i + 3], false);
+              }
+              break;
+            case "q":
+              for (int i = 0; i < op.Params.Count; i += 4)
+              {
+                brush.QuadraticCurve(op.Params[i], op.Params[i + 1], op.Params[i + 2], op.Params[i + 3], true);
+              }
+              break;
+            // Smooth curves pass fewer values; the brush overload derives the missing control
+            // point.
+            case "T":
+              for (int i = 0; i < op.Params.Count; i += 2)
+              {
+                brush.QuadraticCurve(op.Params[i], op.Params[i + 1], false);
+              }
+              break;
+            case "t":
+              for (int i = 0; i < op.Params.Count; i += 2)
+              {
+                brush.QuadraticCurve(op.Params[i], op.Params[i + 1], true);
+              }
+              break;
+            case "S":
+              for (int i = 0; i < op.Params.Count; i += 4)
+              {
+                brush.CubicCurve(op.Params[i], op.Params[i + 1], op.Params[i + 2], op.Params[i + 3], false);
+              }
+              break;
+            case "s":
+              for (int i = 0; i < op.Params.Count; i += 4)
+              {
+                brush.CubicCurve(op.Params[i], op.Params[i + 1], op.Params[i + 2], op.Params[i + 3], true);
+              }
+              break;
+            case "Z":
+            case "z":
+              brush.ClosePath();
+              break;
+            default:
+              // Unhandled commands, such as arcs, are skipped, and their numbers are skipped with
+              // them.
+              Console.WriteLine("Path command '{0}' not handled yet", op.Command);
+              break;
+          }
+        }
+        // Called once after all commands so the brush can finish the path, whether or not it was
+        // closed.
+        brush.EndPath();
+      }
+
+      private int state = 0;
+      private string buffer = "";
+      private PathOp cur;
+      private List<PathOp> ops = new List<PathOp>();
+      /// <summary>
+      /// Tokenizes path data into commands and numbers using instance fields, so calls on one
+      /// instance must not overlap.
+      /// </summary>
+      private PathOp[] Parse(string p) {
+        state = 0;
+        buffer = "";
+        cur = null;
+        ops.Clear();
+        foreach(char c in p) {
+          switch (state)
+          {
+            // State 0 skips everything until the first command letter; any numbers before it are
+            // dropped.
+            case 0:
+              if (IsLetter(c)) NewOp(c);
+              break;
+            case 1:
+              // Spaces and commas end a number; other separators such as tabs or newlines do not,
+              // so digits on both sides run together.
+              if (c == ' ' || c == ',')
+              {
+                if (buffer.Length > 0)
+                {
+                  cur.Params.Add(float.Parse(buffer, CultureInfo.InvariantCulture));
+                  buffer = "";
+                }
+              }
+              if (IsLetter(c)) NewOp(c);
+              // A minus is only accepted as part of a number, not as a separator, so "10-5"
+              // buffers as one token and fails to parse.
+              if (IsDigit(c)) buffer += c;
+              break;
+          }
+        }
+        // Flushes the final number, since the string can end without a separator after it.
+        if (buffer.Length > 0)
+        {
+          cur.Params.Add(float.Parse(buffer, CultureInfo.InvariantCulture));
+        }
+        return ops.ToArray();
+      }
+
+      private bool IsDigit(char c)
+      {
+        if ('0' <= c && c <= '9') return true;
+        if (c == '.') return true;
+        if (c == '-') return true;
+        return false;
+      }
+      private bool IsLetter(char c)
+      {
+        // Every letter starts a command, including "e", so exponent notation splits a number into
+        // a new command.
+        if ('a' <= c && c <= 'z') return true;
+        if ('A' <= c && c <= 'Z') return true;
+        return false;
+      }
+
+      private void NewOp(char c) {
+        // Flushes a number ended directly by a letter, as in "10L".
+        if (cur != null && buffer.Length > 0) {
+          cur.Params.Add(float.Parse(buffer, CultureInfo.InvariantCulture));
+          buffer = ""; 
+        }
+        cur = new PathOp();
+        cur.Command = c.ToString();
+        state = 1;
+        ops.Add(cur);
+      }
+      
+      class PathOp
+      {
+        public string Command;
+        public List<float> Params = new List<float>();
+      }
+    }
+}

@@ -1,0 +1,54 @@
+using System;
+using System.Collections.Generic;
+using Tao.Lua;
+using System.Runtime.InteropServices;
+using System.IO;
+
+
+namespace CRUISE.Script.Lua {
+    /// <summary>
+    /// Script context that owns one Lua state, opened with the standard libraries in the
+    /// constructor.
+    /// </summary>
+    public class Context : ScriptContext {
+        #region Members
+        #region Local Storage
+        private IntPtr _LuaState;
+        #endregion
+        #endregion
+
+        public Context() {
+            File.Exists("lua5.1.dll");
+            System.Collections.IDictionary dic = System.Environment.GetEnvironmentVariables();
+            _LuaState = Tao.Lua.Lua.lua_open();
+            Tao.Lua.Lua.luaL_openlibs(_LuaState);
+        }
+
+        public int Test(IntPtr luastate) {
+            Console.WriteLine("Test from C#");
+            return 0;
+        }
+
+        #region ScriptContext Members
+        public void Load(string src) {
+            StringWriter sw = new StringWriter();
+            // Console output is redirected into a local writer for the rest of the process.
+            Console.SetOut(sw);
+            int err = Tao.Lua.Lua.luaL_loadstring(_LuaState, src);
+            if (err == 0) {
+                // The chunk only runs when it loaded without error; one result is kept on the
+                // stack.
+                err = Tao.Lua.Lua.lua_pcall(_LuaState, 0, 1, 0);
+            }
+            Console.Out.Flush();
+            // Reads the top of the stack, which is the chunk's result or the error message.
+            String output = Tao.Lua.Lua.lua_tostring(_LuaState, -1);
+            output.ToCharArray();
+        }
+
+        public object Execute(string function) {
+            return null;
+        }
+        #endregion
+    }
+}
