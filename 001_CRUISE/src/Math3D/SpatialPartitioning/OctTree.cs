@@ -6,7 +6,7 @@ namespace CRUISE.Math3D.SpatialPartitioning
     /// Very basic octtree
     /// </summary>
     /// <typeparam name="T"></typeparam>
-    public class OctTree<T>
+    public class OctTree<T> : PartitionMethod<T>
     {
         OctreeNode _Root;
         float _ResolutionSquared;

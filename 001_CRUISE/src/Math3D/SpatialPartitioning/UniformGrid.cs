@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace CRUISE.Math3D.SpatialPartitioning {
     /// <summary> Divides space into uniformly sized chunks </summary>
-    public class UniformGrid<T> {
+    public class UniformGrid<T> : PartitionMethod<T> {
         /// <summary>
         /// Cells are created only when the first item is added, so empty cells stay null.
         /// </summary>

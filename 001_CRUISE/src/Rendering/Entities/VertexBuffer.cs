@@ -11,6 +11,7 @@ namespace CRUISE.Rendering.Entities
     /// </summary>
     public enum DrawMode
     {
+        Points = Tao.OpenGl.Gl.GL_POINTS,
         Triangles = Tao.OpenGl.Gl.GL_TRIANGLES,
         TriangleStrip = Tao.OpenGl.Gl.GL_TRIANGLE_STRIP,
         TriangleFan = Tao.OpenGl.Gl.GL_TRIANGLE_FAN,

@@ -1,0 +1,38 @@
+using System.Collections.Generic;
+using CRUISE.Rendering;
+using Tao.OpenGl;
+
+namespace CRUISE.GUI
+{
+    /// <summary>
+    /// Hands each widget its own render texture to paint into, and puts back the target that was
+    /// current before; pushes nest.
+    /// </summary>
+    public class Graphics
+    {
+        private Stack<RenderTarget> _Targets = new Stack<RenderTarget>();
+
+        /// <summary>
+        /// Binds the texture's target and clears it to its BackColor.
+        /// </summary>
+        public void Push(RenderTexture target)
+        {
+            _Targets.Push(target);
+            target.Bind();
+            Gl.glClearColor(target.BackColor.R, target.BackColor.G, target.BackColor.B, target.BackColor.A);
+            Gl.glClear(Gl.GL_COLOR_BUFFER_BIT | Gl.GL_DEPTH_BUFFER_BIT);
+        }
+
+        /// <summary>
+        /// Goes back to the target before the last Push: the enclosing widget's, or the window.
+        /// </summary>
+        public void Pop()
+        {
+            _Targets.Pop();
+            if (_Targets.Count > 0)
+                _Targets.Peek().Bind();
+            else
+                Engine.Instance.Window.Bind();
+        }
+    }
+}
