@@ -77,7 +77,7 @@ namespace CRUISE.Rendering
             
             _TriangleCount = triangles;
             _Timer.Stop();
-            _FrameTime = (float)_Timer.ElapsedMilliseconds / 1000f;
+            _FrameTime = (float)_Timer.Elapsed.TotalSeconds;
             _Timer.Reset();
             _Timer.Start();
 

@@ -1,0 +1,46 @@
+using System.IO;
+using CRUISE.Configure;
+using CRUISE.Rendering;
+using CRUISE.Rendering.Entities;
+using Xunit;
+
+namespace CRUISE.Tests
+{
+    [Collection("GL")]
+    public class StartTests
+    {
+        private GameFixture _Fixture;
+
+        public StartTests(GameFixture fixture)
+        {
+            _Fixture = fixture;
+        }
+
+        [Fact]
+        public void PlayShowsTheHighScoresAndWritesTheSettings()
+        {
+            _Fixture.Frames(2);
+            Text table = GameFixture.Field<Text>(_Fixture.Game, "HighScores");
+            Assert.True(table.Visible);
+            Assert.Equal("Slimes High Scores\n 1. Ann            1200\n 2. Bob              75\n", table.Value.Replace("\r", ""));
+            Assert.StartsWith("Enter Username :\n ", GameFixture.Field<Text>(_Fixture.Game, "UsernameEntry").Value);
+            Assert.Equal(800, _Fixture.Engine.Window.Width);
+
+            Settings settings = new Settings();
+            settings.Load(new StreamReader(Path.Combine(_Fixture.Folder, "Config.ini")));
+            Assert.Equal(600, settings.VideoMode.Height);
+            Assert.Equal(32, settings.ColorDepth);
+            Assert.False(settings.Fullscreen);
+        }
+
+        [Fact]
+        public void TextureManagerLoadsTheImageWithItsSize()
+        {
+            Texture texture = _Fixture.Engine.TextureManager.Load("Tahoma-12.png");
+            Assert.NotEqual(0, texture.TextureID);
+            Assert.Equal(128, texture.Width);
+            Assert.Equal(128, texture.Height);
+            Assert.Same(texture, _Fixture.Engine.TextureManager.Load("Tahoma-12.png"));
+        }
+    }
+}
