@@ -1,16 +1,15 @@
 #!/bin/bash
 # Builds, starts the high-score stand-in (stubs/ScoreServer) on a free loopback port and runs
-# the game with http_proxy pointing at it, inside Xvfb when there is no display. Exits with the
-# game's code.
+# the game with http_proxy pointing at it, inside Xvfb (xvfb-run, which waits until the server
+# is ready) when there is no display. Exits with the game's code.
 set -e
 cd "$(dirname "$0")"
 dotnet build CRUISE.sln
 export SDL_AUDIODRIVER=dummy
 
 SERVER_PID=
-XVFB_PID=
 SERVER_LOG=$(mktemp)
-trap '[ -z "$SERVER_PID" ] || kill $SERVER_PID; [ -z "$XVFB_PID" ] || kill $XVFB_PID; rm -f "$SERVER_LOG"' EXIT
+trap '[ -z "$SERVER_PID" ] || kill $SERVER_PID; rm -f "$SERVER_LOG"' EXIT
 
 # Port 0 lets the server pick a free port; its first line names it.
 mono stubs/ScoreServer/bin/Debug/net48/ScoreServer.exe 0 >"$SERVER_LOG" &
@@ -22,17 +21,10 @@ if [ -z "$PORT" ]; then
     exit 1
 fi
 
-if [ -z "$DISPLAY" ]; then
-    # Xvfb picks a free display number itself and writes it to fd 3 once it is ready.
-    DISPLAY_FILE=$(mktemp)
-    Xvfb -displayfd 3 -screen 0 1024x768x24 -nolisten tcp 3>"$DISPLAY_FILE" 2>/dev/null &
-    XVFB_PID=$!
-    for i in $(seq 100); do [ -s "$DISPLAY_FILE" ] && break; sleep 0.1; done
-    export DISPLAY=:$(cat "$DISPLAY_FILE")
-    rm -f "$DISPLAY_FILE"
-fi
+run=()
+[ -n "$DISPLAY" ] || run=(xvfb-run -a -s "-screen 0 1024x768x24 -nolisten tcp")
 
 cd 002_OBROLIX/bin/Debug
 set +e
-http_proxy=http://127.0.0.1:$PORT mono OBROLIX.exe "$@"
+http_proxy=http://127.0.0.1:$PORT "${run[@]}" mono OBROLIX.exe "$@"
 exit $?

@@ -22,7 +22,10 @@ namespace Tao.Cg
         }
 
         private static int _NextHandle = 1;
-        internal static Dictionary<IntPtr, Program> Programs = new Dictionary<IntPtr, Program>();
+        /// <summary>
+        /// The live programs by handle, where a test can see what was handed in.
+        /// </summary>
+        public static Dictionary<IntPtr, Program> Programs = new Dictionary<IntPtr, Program>();
         private static HashSet<IntPtr> _Contexts = new HashSet<IntPtr>();
 
         private static IntPtr NewHandle()
@@ -72,6 +75,19 @@ namespace Tao.Cg
 
         private static int _BoundProfile;
         private static IntPtr _BoundProgram;
+
+        /// <summary>
+        /// The profile last enabled and the program last bound.
+        /// </summary>
+        public static int BoundProfile
+        {
+            get { return _BoundProfile; }
+        }
+
+        public static IntPtr BoundProgram
+        {
+            get { return _BoundProgram; }
+        }
 
         public static int cgGLGetLatestProfile(int profileClass)
         {

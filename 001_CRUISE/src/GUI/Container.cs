@@ -32,11 +32,13 @@ namespace CRUISE.GUI {
         public override void Load(System.Xml.XmlElement element) {
             base.Load(element);
             foreach (XmlNode n in element.ChildNodes) {
-                if (n.NodeType == XmlNodeType.Element) {
+                // A Theme child is this widget's own theme, read by Widget.Load.
+                if (n.NodeType == XmlNodeType.Element && n.Name != "Theme") {
                     // The XML element name chooses the widget type, and the child gets this
-                    // manager before it loads.
+                    // manager and this parent before it loads, so it inherits this theme.
                     Widget w = Manager.CreateWidget(n.Name);
                     w.Manager = Manager;
+                    w.Parent = this;
                     w.Load((XmlElement)n);
                     _Children.Add(w);
                 }

@@ -10,13 +10,16 @@ namespace CRUISE.GUI
     /// </summary>
     public class Graphics
     {
-        private Stack<RenderTarget> _Targets = new Stack<RenderTarget>();
+        private Stack<RenderTexture> _Targets = new Stack<RenderTexture>();
 
         /// <summary>
-        /// Binds the texture's target and clears it to its BackColor.
+        /// Binds the texture's target and clears it to its BackColor. Only the top target is ever
+        /// bound: the enclosing one is unbound first, so each Bind is undone by its own Unbind.
         /// </summary>
         public void Push(RenderTexture target)
         {
+            if (_Targets.Count > 0)
+                _Targets.Peek().Unbind();
             _Targets.Push(target);
             target.Bind();
             Gl.glClearColor(target.BackColor.R, target.BackColor.G, target.BackColor.B, target.BackColor.A);
@@ -24,11 +27,12 @@ namespace CRUISE.GUI
         }
 
         /// <summary>
-        /// Goes back to the target before the last Push: the enclosing widget's, or the window.
+        /// Goes back to the target before the last Push, the enclosing widget's or the window, with
+        /// its framebuffer, viewport and camera.
         /// </summary>
         public void Pop()
         {
-            _Targets.Pop();
+            _Targets.Pop().Unbind();
             if (_Targets.Count > 0)
                 _Targets.Peek().Bind();
             else

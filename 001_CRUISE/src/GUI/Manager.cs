@@ -119,8 +119,9 @@ namespace CRUISE.GUI
             }
         }
         /// <summary>
-        /// True when the cursor lies over any top-level widget, with edges included. Example: a
-        /// widget at X 10 with width 20 catches x from 10 to 30.
+        /// Hands the mouse to the first top-level widget under the cursor, with edges included, in
+        /// coordinates relative to it, and is true when one handled it. Example: a widget at X 10
+        /// with width 20 catches x from 10 to 30 and gets x - 10.
         /// </summary>
         public bool HandleMouse(SDLInput input)
         {
@@ -134,7 +135,8 @@ namespace CRUISE.GUI
 
             foreach (Widget widget in _Root)
             {
-                if (widget.X <= x && x <= widget.X + widget.Width && widget.Y <= y && y <= widget.Y + widget.Height)
+                if (widget.X <= x && x <= widget.X + widget.Width && widget.Y <= y && y <= widget.Y + widget.Height
+                    && widget.HandleMouse(x - widget.X, y - widget.Y, input.Mouse))
                 {
                     hit = true;
                     break;

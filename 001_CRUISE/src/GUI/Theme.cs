@@ -248,9 +248,11 @@ namespace CRUISE.GUI
             if (_Name != "")
                 _Themes[_Name.ToLower()] = this;
             // Default and Parent are read before the children, so a later theme marked Default
-            // replaces an earlier one.
+            // replaces an earlier one. Without a Parent attribute the theme keeps the parent it
+            // has, such as a widget's Theme attribute or its parent widget's theme.
             bool isdef = GetAttribute(element, "Default", false);
-            ParentName = GetAttribute(element, "Parent", "");
+            if (element.HasAttribute("Parent"))
+                ParentName = GetAttribute(element, "Parent", "");
             if (isdef)
                 _Default = this;
             if (element.HasChildNodes)

@@ -186,6 +186,9 @@ namespace CRUISE.GUI
 					Gl.glVertex2f(X, Y + Height);
 				}
 				Gl.glEnd();
+				// Unbound again, so that untextured drawing after it, such as the next frame's
+				// scene, is not tinted by it.
+				_Target.TargetTexture.UnBind(0);
 			}
 		}
 

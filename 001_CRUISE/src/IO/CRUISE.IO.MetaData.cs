@@ -27,16 +27,17 @@ namespace CRUISE.IO
         }
         /// <summary>
         /// Attributes come from the current element. The reader then advances until end of input or
-        /// a node named "metadata" (case-insensitive).
+        /// the next node with that element's name, normally its end tag.
         /// </summary>
         public void Parse(XmlTextReader r)
         {
+            string name = r.Name;
             InternalParseAttributes(r);
             do
             {
                 r.Read();
                 InternalParse(r);
-             } while (!r.EOF && r.Name.ToLower() != "metadata");
+             } while (!r.EOF && r.Name != name);
         }
         protected virtual void InternalParseAttributes(XmlTextReader r)
         {

@@ -18,8 +18,8 @@ namespace CRUISE.IO
             base.InternalParseAttributes(r);
         }
         /// <summary>
-        /// This hides Parse rather than overriding it. The constructor runs MetaData.Parse, so
-        /// construction stops at a "metadata" node, not "permission".
+        /// This hides Parse rather than overriding it. The constructor runs MetaData.Parse, which
+        /// likewise stops at the element's own end, so both read a Permission element alike.
         /// </summary>
         public new void Parse(XmlTextReader r)
         {

@@ -49,12 +49,12 @@ namespace CRUISE.IO
             FileSystem system = null;
             switch (mode)
             {
-                case FileMode.Create:
                 case FileMode.Open:
                 case FileMode.Truncate:
                 case FileMode.Append:
                     system = FindFile(Filename);
                     break;
+                case FileMode.Create:
                 case FileMode.CreateNew:
                 case FileMode.OpenOrCreate:
                     foreach (FileSystem fs in FileSystem.AllFileSystems)
@@ -121,7 +121,9 @@ namespace CRUISE.IO
             if (!_FileInfoDelegates.ContainsKey(filename))
             {
                 _FileInfoDelegates[filename] = new List<FileInfoDelegate>();
+                _FileInfoDelegates[filename].Add(handler);
                 Exists(filename, GetFileInfoFileExsists);
+                return;
             }
 
             _FileInfoDelegates[filename].Add(handler);
@@ -221,7 +223,7 @@ namespace CRUISE.IO
         public override void Open(string filename, FileMode mode, FileOpenedDelegate fileOpenedDelegate)
         {
             string perfectpath = Join(filename);
-            if (File.Exists(perfectpath) || mode == FileMode.Create)
+            if (File.Exists(perfectpath) || (mode != FileMode.Open && mode != FileMode.Truncate))
             {
                 string dir = System.IO.Path.GetFullPath(Join(filename));
                 if (!Directory.Exists(System.IO.Path.GetDirectoryName(dir)))
@@ -241,12 +243,14 @@ namespace CRUISE.IO
 
         public Stream LocalOpen(string filename, FileMode fileMode)
         {
-            return File.Open(Join(filename), fileMode, FileAccess.ReadWrite, FileShare.ReadWrite);
+            return File.Open(Join(filename), fileMode, fileMode == FileMode.Append ? FileAccess.Write : FileAccess.ReadWrite, FileShare.ReadWrite);
         }
 
         public FileInfo LocalGetFileInfo(string filename)
         {
-            throw new Exception("The method or operation is not implemented.");
+            FileInfo nfo = CreateFileInfo();
+            nfo.Parse(Join(filename));
+            return nfo;
         }
 
         #endregion

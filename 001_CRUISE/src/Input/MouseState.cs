@@ -29,17 +29,19 @@ namespace CRUISE.Input
 		}
 
 		/// <summary>
-		/// Must run once per frame before new input arrives, because the pressed and released flags
-		/// only last one frame. The clicked, double-clicked and summary flags are never cleared
-		/// here.
+		/// Must run once per frame before new input arrives, because the pressed, released,
+		/// clicked and double-clicked flags, and the summary flags, only last one frame.
 		/// </summary>
 		public void FrameStart()
 		{
 			//reset relative position
 			this._RelativePosition = new Point(0,0);
-			//reset pressed/released
+			//reset pressed/released/clicked and the summary flags
 			this._MousePressedButtons.Clear();
 			this._MouseReleasedButtons.Clear();
+			this._MouseClickedButtons.Clear();
+			this._MouseDoubleClickedButtons.Clear();
+			this._Moved = this._ButtonPressed = this._ButtonReleased = this._ButtonClicked = this._ButtonDoubleClicked = false;
 		}
 
 		#region Private Classes
@@ -264,6 +266,7 @@ namespace CRUISE.Input
 		public void UpdateLocation (Int32 relx, Int32 rely)
 		{
 			this._RelativePosition = new Point(relx,rely);
+			this._Moved = true;
 			this._AbsolutePosition += this._RelativePosition;
 			this._AbsolutePosition = this._AbsolutePosition.Max(this._MinPosition).Min(this._MaxPosition);
 		}
@@ -273,10 +276,12 @@ namespace CRUISE.Input
 			if(pressed)
 			{
 				this._MousePressedButtons.Set(mouseButton);
+				this._ButtonPressed = true;
 			}
 			else
 			{
 				this._MouseReleasedButtons.Set(mouseButton);
+				this._ButtonReleased = true;
 			}
 		}
 		private Point _MinPosition = new Point(0,0);

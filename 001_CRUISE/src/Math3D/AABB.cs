@@ -151,8 +151,12 @@ namespace CRUISE.Math3D {
             return distSquared;
         }
 
+        /// <summary>
+        /// Offset from this box's nearest point to the other's, zero on axes where they overlap:
+        /// the offset of the other's centre from this box grown by half the other's size.
+        /// </summary>
         public Vector Collides(AABB box) {
-            return Vector.Zero;
+            return new AABB(_Min - box.Size / 2.0f, _Max + box.Size / 2.0f).Collides(box.Center);
         }
 
         public bool Intersects(Ray r) {
@@ -160,15 +164,15 @@ namespace CRUISE.Math3D {
         }
 
         public float Distance(Ray r) {
-            return 0;
+            return r.Distance(this);
         }
 
         public float DistanceSquared(Ray r) {
-            return 0;
+            return r.DistanceSquared(this);
         }
 
         public Vector Collides(Ray r) {
-            return Vector.Zero;
+            return -r.Collides(this);
         }
 
         public bool Intersects(Sphere sphere) {
@@ -183,8 +187,12 @@ namespace CRUISE.Math3D {
             return boxToCenterPoint - sphere.Radius;
         }
 
+        /// <summary>
+        /// The square of Distance, so an overlap gives the squared depth.
+        /// </summary>
         public float DistanceSquared(Sphere sphere) {
-            return 0;
+            float d = this.Distance(sphere);
+            return d * d;
         }
 
         public Vector Collides(Sphere sphere) {
@@ -195,19 +203,19 @@ namespace CRUISE.Math3D {
         }
 
         public bool Intersects(LineSegment s) {
-            return false;
+            return this.DistanceSquared(s) <= 0;
         }
 
         public float Distance(LineSegment s) {
-            return 0;
+            return (float)Math.Sqrt(DistanceSquared(s));
         }
 
         public float DistanceSquared(LineSegment s) {
-            return 0;
+            return this.Collides(s).LengthSquared;
         }
 
         public Vector Collides(LineSegment s) {
-            return Vector.Zero;
+            return -Ray.Nearest(this, s.Start, s.End - s.Start, 1);
         }
 
         public bool Intersects(Vector v) {
@@ -246,19 +254,19 @@ namespace CRUISE.Math3D {
         }
 
         public bool Intersects(QuadraticSpline s) {
-            return false;
+            return s.Intersects(this);
         }
 
         public float Distance(QuadraticSpline box) {
-            return 0;
+            return box.Distance(this);
         }
 
         public float DistanceSquared(QuadraticSpline box) {
-            return 0;
+            return box.DistanceSquared(this);
         }
 
         public Vector Collides(QuadraticSpline box) {
-            return Vector.Zero;
+            return -box.Collides(this);
         }
 
         #endregion

@@ -184,14 +184,15 @@ namespace CRUISE.Math3D
         }
 
         /// <summary>
-        /// Retrieve the current angle/axis of a quaternion
+        /// Retrieve the current angle/axis of a quaternion. The axis is the X, Y, Z part made unit
+        /// length; without one (no turn) the angle is 0 about the X axis.
         /// </summary>
         /// <param name="angle"></param>
         /// <param name="axis"></param>
         public void GetAngleAxis(ref Angle angle, ref Vector axis)
         {
-            float lenSq = this.LengthSquared;
-            if (lenSq >= 0.0f)
+            float lenSq = X * X + Y * Y + Z * Z;
+            if (lenSq > 0.0f)
             {
                 if (W > 1.0f || W < -1.0f)
                 { angle.Radians = 0.0f; }
@@ -208,7 +209,8 @@ namespace CRUISE.Math3D
             }
             else
             {
-                Quaternion.Identity.GetAngleAxis(ref angle, ref axis);
+                angle.Radians = 0.0f;
+                axis = Vector.XAxis;
             }
         }
 
@@ -393,9 +395,12 @@ namespace CRUISE.Math3D
 			this.GetAngleAxis(ref angle, ref axis);
 			return Quaternion.GetRotation(axis, angle*scale);
         }
+        /// <summary>
+        /// The rotation r that turns this one into m, so this * r (as Rotate applies it) gives m.
+        /// </summary>
         public Quaternion GetRotationTo(Quaternion m)
         {
-            throw new Exception("The method or operation is not implemented.");
+            return this.Invert() * m;
         }
     }
 }

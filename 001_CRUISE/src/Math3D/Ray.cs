@@ -246,10 +246,9 @@ namespace CRUISE.Math3D
         /// <returns>True if the Ray intersects the polygon, false if not</returns>
         public bool Intersects(Vector[] points)
         {
-            // Rewrites the caller's array in place, so the points do not hold their input values
-            // afterwards.
+            // Rewrites the caller's array in place, leaving the points relative to the origin.
             for (int i = 0; i < points.Length; i++)
-                points[i] = points[i] * 5 - this._Origin;
+                points[i] = points[i] - this._Origin;
 
             // Test whether the polygon is counter-clockwise or culled        
             for (int i = 0; i < points.Length; i++)
@@ -281,103 +280,172 @@ namespace CRUISE.Math3D
         }
         public float Distance(AABB box)
         {
-            return 0;
+            return (float)Math.Sqrt(DistanceSquared(box));
         }
         public float DistanceSquared(AABB box)
         {
-            return 0;
+            return Collides(box).LengthSquared;
         }
+        /// <summary>
+        /// Offset from the ray's point nearest the box to the box, or zero when the ray meets it.
+        /// </summary>
         public Vector Collides(AABB box)
         {
-            return Vector.Zero;
+            return Nearest(box, _Origin, _Direction, float.PositiveInfinity);
         }
 
 
 
         public bool Intersects(Ray r)
         {
-            return false;
+            return DistanceSquared(r) <= 0;
         }
         public float Distance(Ray r)
         {
-            return 0;
+            return (float)Math.Sqrt(DistanceSquared(r));
         }
 
 
         public float DistanceSquared(Ray r)
         {
-            return 0;
+            return Collides(r).LengthSquared;
         }
+        /// <summary>
+        /// Offset between the nearest points, from this ray to the other.
+        /// </summary>
         public Vector Collides(Ray r)
         {
-            return Vector.Zero;
+            return Nearest(_Origin, _Direction, float.PositiveInfinity, r._Origin, r._Direction, float.PositiveInfinity);
         }
 
         public bool Intersects(Sphere sphere)
         {
-            return false;
+            return Distance(sphere) <= 0;
         }
+        /// <summary>
+        /// Negative when the ray passes within the radius of the sphere centre.
+        /// </summary>
         public float Distance(Sphere sphere)
         {
-            return 0;
+            return Distance(sphere.Center) - sphere.Radius;
         }
+        /// <summary>
+        /// The square of Distance, so an overlap gives the squared depth.
+        /// </summary>
         public float DistanceSquared(Sphere sphere)
         {
-            return 0;
+            float d = Distance(sphere);
+            return d * d;
         }
         public Vector Collides(Sphere sphere)
         {
-            return Vector.Zero;
+            // Offset from the ray to the centre, shortened by the radius along that direction.
+            Vector collisionDirection = Collides(sphere.Center);
+            return collisionDirection - collisionDirection.Normalize() * sphere.Radius;
         }
 
         public bool Intersects(LineSegment s)
         {
-            return false;
+            return DistanceSquared(s) <= 0;
         }
         public float Distance(LineSegment s)
         {
-            return 0;
+            return (float)Math.Sqrt(DistanceSquared(s));
         }
         public float DistanceSquared(LineSegment s)
         {
-            return 0;
+            return Collides(s).LengthSquared;
         }
         public Vector Collides(LineSegment s)
         {
-            return Vector.Zero;
+            return Nearest(_Origin, _Direction, float.PositiveInfinity, s.Start, s.End - s.Start, 1);
         }
 
         public bool Intersects(Vector point)
         {
-            return false;
+            return DistanceSquared(point) <= 0;
         }
         public float DistanceSquared(Vector point)
         {
-            return 0;
+            return Collides(point).LengthSquared;
         }
         public float Distance(Vector point)
         {
-            return 0;
+            return (float)Math.Sqrt(DistanceSquared(point));
         }
+        /// <summary>
+        /// Offset from the ray's nearest point to the given one; points behind the origin are
+        /// measured from the origin.
+        /// </summary>
         public Vector Collides(Vector box)
         {
-            return Vector.Zero;
+            return Nearest(_Origin, _Direction, float.PositiveInfinity, box, Vector.Zero, 0);
         }
         public bool Intersects(QuadraticSpline s)
         {
-            return false;
+            return s.Intersects(this);
         }
         public float Distance(QuadraticSpline s)
         {
-            return 0;
+            return s.Distance(this);
         }
         public float DistanceSquared(QuadraticSpline s)
         {
-            return 0;
+            return s.DistanceSquared(this);
         }
         public Vector Collides(QuadraticSpline s)
         {
-            return Vector.Zero;
+            return -s.Collides(this);
+        }
+
+        /// <summary>
+        /// Offset from the nearest point of the piece a + s * da, s from 0 to la, to the nearest
+        /// point of the piece b + t * db, t from 0 to lb. da must not be zero; a zero db makes the
+        /// second piece a point. s is fitted for the two lines and clamped, t fitted to it and
+        /// clamped, then s refitted to t, which finds the nearest pair of two straight pieces.
+        /// </summary>
+        internal static Vector Nearest(Vector a, Vector da, float la, Vector b, Vector db, float lb)
+        {
+            Vector r = b - a;
+            float aa = da.Dot(da), ab = da.Dot(db), bb = db.Dot(db), ar = da.Dot(r), br = db.Dot(r);
+            // Zero for parallel pieces, whose lines are then fitted at b.
+            float denom = aa * bb - ab * ab;
+            float s = Clamp(denom > 0 ? (ar * bb - ab * br) / denom : ar / aa, la);
+            float t = bb > 0 ? Clamp((ab * s - br) / bb, lb) : 0;
+            s = Clamp((ar + ab * t) / aa, la);
+            return b + db * t - (a + da * s);
+        }
+
+        /// <summary>
+        /// Offset from the nearest point of the piece a + s * da, s from 0 to la, to the box: zero
+        /// when the piece enters the box, otherwise the shortest of those from its two ends and to
+        /// the box's twelve edges.
+        /// </summary>
+        internal static Vector Nearest(AABB box, Vector a, Vector da, float la)
+        {
+            Vector hit = new Vector();
+            if (new Ray(a, da).Intersects(box, ref hit) && (hit - a).Dot(da) <= la * da.Dot(da))
+                return Vector.Zero;
+            Vector best = -box.Collides(a);
+            // A ray's far end lies at infinity, so its offset is infinite or NaN and never wins.
+            Vector end = -box.Collides(a + da * la);
+            if (end.LengthSquared < best.LengthSquared)
+                best = end;
+            // Edge from corner i along each axis bit that i lacks.
+            for (int i = 0; i < 8; i++)
+                for (int axis = 1; axis < 8; axis <<= 1)
+                    if ((i & axis) == 0)
+                    {
+                        Vector edge = Nearest(a, da, la, box.Corner(i), box.Corner(i | axis) - box.Corner(i), 1);
+                        if (edge.LengthSquared < best.LengthSquared)
+                            best = edge;
+                    }
+            return best;
+        }
+
+        private static float Clamp(float value, float max)
+        {
+            return Math.Max(0, Math.Min(max, value));
         }
 
     }

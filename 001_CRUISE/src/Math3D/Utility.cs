@@ -150,7 +150,7 @@ namespace CRUISE.Math3D
         public static Vector CalculateBasicFaceNormal(Vector v1, Vector v2, Vector v3)
         {
             Vector normal = (v2 - v1).Cross((v3 - v1));
-            normal.Normalize();
+            normal.NormalizeSelf();
             return normal;
         }
 
@@ -164,7 +164,7 @@ namespace CRUISE.Math3D
             Vector side0 = position1 - position2;
             Vector side1 = position3 - position1;
             Vector normal = side1.Cross(side0);
-            normal.Normalize();
+            normal.NormalizeSelf();
 
             //Calculate the vector in the direction of the increasing u texture coordinate
             float deltaV0 = v1 - v2;
@@ -172,13 +172,13 @@ namespace CRUISE.Math3D
             // Solves for the direction along which u increases, using the v differences to cancel
             // the v gradient.
             Vector uvect = deltaV1 * side0 - deltaV0 * side1;
-            uvect.Normalize();
+            uvect.NormalizeSelf();
 
             //Calculate the vector in the direction of the increasing v texture coordinate
             float deltaU0 = u1 - u2;
             float deltaU1 = u3 - u1;
             Vector vvect = deltaU1 * side0 - deltaU0 * side1;
-            vvect.Normalize();
+            vvect.NormalizeSelf();
 
             //if cross product of the increasing u and v directions is away from the face normal, invert the 
             //tangent space matrix

@@ -124,9 +124,22 @@ namespace CRUISE.Physics
             return new PhysicsObject(new MoveableObject(Object), this);
         }
 
+        /// <summary>
+        /// Time from now at which the two bounding spheres, moving at their velocities, first
+        /// touch; NaN when they never meet, or already touch or overlap.
+        /// </summary>
         public float GetIntersectTime(PhysicsObject physicsObject)
         {
-            return 1;
+            // Earlier root of |d + v * t| = r, with d and v the other body's place and velocity
+            // relative to this one and r the sum of the radii; b < 0 while they approach.
+            Vector d = physicsObject.Location - Location;
+            Vector v = physicsObject.Velocity - Velocity;
+            float r = BoundsRadius + physicsObject.BoundsRadius;
+            float a = v.Dot(v), b = d.Dot(v), c = d.Dot(d) - r * r;
+            float discriminant = b * b - a * c;
+            if (c <= 0 || b >= 0 || discriminant < 0)
+                return float.NaN;
+            return (-b - (float)Math.Sqrt(discriminant)) / a;
         }
 
         public void Activate()

@@ -96,13 +96,24 @@ namespace CRUISE.Rendering
         private Entities.Entity _AutoFollow = null;
 
         /// <summary>
-        /// The rotate argument is ignored; the rotation is always applied.
+        /// An entity the camera turns to face each time it is applied; null to stop following.
+        /// </summary>
+        public Entities.Entity AutoFollow
+        {
+            get { return _AutoFollow; }
+            set { _AutoFollow = value; }
+        }
+
+        /// <summary>
+        /// Moves the current matrix to the camera: what is drawn next sits at the camera's place,
+        /// turned as the camera is. The rotate argument is ignored; the rotation is always applied.
         /// </summary>
         public void MoveToCamera(bool rotate)
         {
             Quaternion rq = GlobalRotation;
 
-            Matrix moveto = ((Matrix)rq) * Matrix.Translate(GlobalLocation);
+            // Rotate first, then translate, so the location itself is not turned.
+            Matrix moveto = Matrix.Translate(GlobalLocation) * ((Matrix)rq);
             // Forces the homogeneous corner to 1 so the matrix built from the quaternion stays an
             // affine transform.
             moveto[3, 3] = 1;

@@ -45,6 +45,10 @@ namespace CRUISE.Rendering
             Clear = true;
         }
 
+        /// <summary>
+        /// Draws into TargetTexture. The viewport in use is saved here and put back by Unbind, so
+        /// every Bind needs its Unbind.
+        /// </summary>
         public override void Bind()
         {
             Gl.glBindFramebufferEXT(Gl.GL_FRAMEBUFFER_EXT, _FrameBufferID);
@@ -62,14 +66,17 @@ namespace CRUISE.Rendering
         {
             base.Close();
 
-            Gl.glPopAttrib();
             Gl.glDeleteFramebuffersEXT(1, ref _FrameBufferID);
             Gl.glDeleteRenderbuffersEXT(1, ref _DepthBufferID);
         }
 
+        /// <summary>
+        /// Undoes Bind: back to the window's framebuffer and the viewport saved by Bind.
+        /// </summary>
         public void Unbind()
         {
             Gl.glBindFramebufferEXT(Gl.GL_FRAMEBUFFER_EXT, 0);
+            Gl.glPopAttrib();
         }
     }
 }

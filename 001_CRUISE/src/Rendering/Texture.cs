@@ -163,9 +163,10 @@ namespace CRUISE.Rendering
             get { return _BorderColor; }
             set
             {
-                // Only the field is stored; unlike the filter and wrap setters, no glTexParameter
-                // call is made for the border colour.
                 _BorderColor = value;
+                Bind(0);
+                Gl.glTexParameterfv(Gl.GL_TEXTURE_2D, Gl.GL_TEXTURE_BORDER_COLOR, value.ToArray());
+                UnBind(0);
             }
         }
 

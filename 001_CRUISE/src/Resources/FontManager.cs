@@ -14,13 +14,16 @@ namespace CRUISE.Resources {
         /// <summary>
         /// Picks the loader by file suffix only; a name ending in neither "ttf" nor "font" returns
         /// null. TrueType files prefer an existing ".cache" sibling over parsing the outlines
-        /// again.
+        /// again, and write that cache when they do parse them.
         /// </summary>
         protected override Font _Load(string filename) {
             Font f = null;
             if (filename.ToLower().EndsWith("ttf")) {
                 if (IO.FileSystem.FindFile(filename + ".cache") == null) {
                     f = LoadFont3d(filename);
+                    if (f != null) {
+                        SaveCache(f, filename);
+                    }
                 }
                 else {
                     f = OpenCache(filename);
@@ -484,14 +487,15 @@ namespace CRUISE.Resources {
         }
 
             /// <summary>
-            /// Format 0 maps each character code i to a one-byte glyph index. An index at or beyond
-            /// the glyph count is reported and skipped.
+            /// Format 0 maps each character code i below 256 to a one-byte glyph index. An index at
+            /// or beyond the glyph count is reported and skipped.
             /// </summary>
             private void LoadCmap0(BinaryReader r) {
                 var length = reverse(r.ReadUInt16());
                 reverse(r.ReadUInt16());
-                var glyph = r.ReadBytes((int)length);
-                for (int i = 0; i < length; i++) {
+                // length is the subtable's size in bytes, its 6-byte header included.
+                var glyph = r.ReadBytes(256);
+                for (int i = 0; i < glyph.Length; i++) {
                     try {
                         Glyphs[glyph[i]].Letter = (char)i;
                     }

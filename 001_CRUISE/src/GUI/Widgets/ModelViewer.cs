@@ -1,21 +1,42 @@
 using System;
 using CRUISE.Rendering;
+using Tao.OpenGl;
 
 namespace CRUISE.GUI.Widgets
 {
 	public class ModelViewer : Widget
 	{
 		/// <summary>
-		/// This field hides the private base texture of the same name. It is never assigned here,
-		/// so Target stays null.
+		/// The texture whose Pipe, seen through its Camera, the viewer shows; apart from the base
+		/// widget's own texture. It is made on first use at the widget's size.
 		/// </summary>
-		public RenderTexture Target { get { return _Target; } }
+		public RenderTexture Target { get { return _Target ?? (_Target = new RenderTexture(Width, Height)); } }
 
 		private RenderTexture _Target;
 
+		/// <summary>
+		/// Renders the Target's pipe into its texture and draws that over the whole widget.
+		/// </summary>
 		public override void Paint(Graphics graphics)
 		{
-			throw new Exception("The method or operation is not implemented.");
+			graphics.Push(Target);
+			Target.Pipe.Render();
+			graphics.Pop();
+			Target.TargetTexture.Bind(0);
+			Gl.glBegin(Gl.GL_QUADS);
+			{
+				// Flipped vertically like Widget.OnPaint's quad.
+				Gl.glTexCoord2f(0, 1);
+				Gl.glVertex2f(0, 0);
+				Gl.glTexCoord2f(1, 1);
+				Gl.glVertex2f(Width, 0);
+				Gl.glTexCoord2f(1, 0);
+				Gl.glVertex2f(Width, Height);
+				Gl.glTexCoord2f(0, 0);
+				Gl.glVertex2f(0, Height);
+			}
+			Gl.glEnd();
+			Target.TargetTexture.UnBind(0);
 		}
 	}
 }

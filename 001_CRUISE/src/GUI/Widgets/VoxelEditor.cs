@@ -25,6 +25,7 @@ namespace CRUISE.GUI.Widgets
 				{
 					this._Stage = this.Target.Pipe.Add((Entity)_Mesh);
 				}
+				Invalidate();
 			}
 			get
 			{

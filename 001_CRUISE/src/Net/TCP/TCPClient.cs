@@ -10,6 +10,7 @@ namespace CRUISE.Net.TCP
         public TCPClient(Socket socket)
         {
             _Socket = socket;
+            _MessageDispatcher = new MessageDispatcher(this);
             byte[] array = new byte[10240];
             args.SetBuffer(array, 0, array.Length);
             args.Completed += new EventHandler<SocketAsyncEventArgs>(Receive_Completed);
@@ -18,6 +19,12 @@ namespace CRUISE.Net.TCP
 
         void Receive_Completed(object sender, SocketAsyncEventArgs e)
         {
+            // The peer closed the connection or the socket failed: close it and stop reading.
+            if (e.SocketError != SocketError.Success || e.BytesTransferred == 0)
+            {
+                _Socket.Close();
+                return;
+            }
             _ReadBuffer.Write(e.Buffer, 0, e.BytesTransferred);
             byte[] data = _ReadBuffer.ToArray();
             MemoryStream InStream = new MemoryStream(data);
@@ -39,6 +46,7 @@ namespace CRUISE.Net.TCP
 
                 int start = (int)InStream.Position;
                 BinaryReader packetreader = new BinaryReader(new MemoryStream(data, start, packetlength, false));
+                packetreader.ReadByte(); // the message flag Send writes before each message
                 messages.Add(Message.Read(packetreader));
                 InStream.Position = start + packetlength;
                 pos = InStream.Position;
@@ -46,8 +54,8 @@ namespace CRUISE.Net.TCP
             InStream.Position = pos;
             byte[] array = new byte[InStream.Length - InStream.Position];
             InStream.Read(array, 0, array.Length);
-            _ReadBuffer = new MemoryStream(array);
-            _ReadBuffer.Seek(0, SeekOrigin.End);
+            _ReadBuffer = new MemoryStream();
+            _ReadBuffer.Write(array, 0, array.Length);
             BeginRead();
             foreach(Message message in messages)
                 ReceiveMessage(message);

@@ -85,9 +85,8 @@ namespace CRUISE.Rendering.Entities {
                 }
                 // Get Count Of Actual Vertices 
                 _RenderVertexCount = data.Length;
-                // The byte size is taken from _Indices.Count, 2 bytes per index, not from
-                // data.Length.
-                Gl.glBufferData(Gl.GL_ELEMENT_ARRAY_BUFFER, (IntPtr)(2 * _Indices.Count), data, Gl.GL_STATIC_DRAW);
+                // 2 bytes per index of the data uploaded, which in debug mode is the line list.
+                Gl.glBufferData(Gl.GL_ELEMENT_ARRAY_BUFFER, (IntPtr)(2 * data.Length), data, Gl.GL_STATIC_DRAW);
                 _Changed = false;
             }
         }

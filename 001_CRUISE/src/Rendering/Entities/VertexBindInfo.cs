@@ -34,8 +34,8 @@ namespace CRUISE.Rendering.Entities
             List<VertexBindInfo> info = new List<VertexBindInfo>();
             // Only tagged fields advance the offset, so untagged fields are assumed absent or
             // placed after the tagged ones; otherwise the offsets drift. Field order from
-            // reflection is taken as memory order.
-            FieldInfo[] fields = vertex.GetFields();
+            // reflection is taken as memory order. Private fields are tagged too (FullScreenVertex).
+            FieldInfo[] fields = vertex.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             int offset = 0;
             for (int i = 0; i < fields.Length; i++)
             {

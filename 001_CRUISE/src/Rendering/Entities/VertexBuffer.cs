@@ -157,6 +157,17 @@ namespace CRUISE.Rendering.Entities
                 // list, not Count.
                 Tao.OpenGl.Gl.glDrawArrays(TransformDrawMode(_DrawMode, Debug), 0, _RenderVertexCount);
             }
+            // The arrays are switched off again, so a buffer of another layout drawn next does not
+            // read this buffer's colours or texture coordinates.
+            Tao.OpenGl.Gl.glDisableClientState(Tao.OpenGl.Gl.GL_VERTEX_ARRAY);
+            Tao.OpenGl.Gl.glDisableClientState(Tao.OpenGl.Gl.GL_COLOR_ARRAY);
+            Tao.OpenGl.Gl.glDisableClientState(Tao.OpenGl.Gl.GL_EDGE_FLAG_ARRAY);
+            Tao.OpenGl.Gl.glDisableClientState(Tao.OpenGl.Gl.GL_NORMAL_ARRAY);
+            for (int i = 0; i < texcoord; i++)
+            {
+                Tao.OpenGl.Gl.glClientActiveTexture(Tao.OpenGl.Gl.GL_TEXTURE0 + i);
+                Tao.OpenGl.Gl.glDisableClientState(Tao.OpenGl.Gl.GL_TEXTURE_COORD_ARRAY);
+            }
         }
 
         public Vertex this[int vertno]

@@ -274,9 +274,46 @@ namespace CRUISE.Rendering.SVG
             _FillBuffer = new List<Point>();
         }
 
+        /// <summary>
+        /// Offsets the path by half the stroke width to either side, with mitred corners. Both
+        /// outlines run in the path's order; for a closed path the first lies inside it.
+        /// </summary>
         private List<List<Point>> GenerateStrokeBuffers(List<Point> _FillBuffer)
         {
-            throw new System.Exception("The method or operation is not implemented.");
+            // Points closer than a hundredth of a unit to the one before give no direction, and a
+            // closed ring needs its start only once.
+            List<Point> points = new List<Point>();
+            foreach (Point p in _FillBuffer)
+                if (points.Count == 0 || p.DistanceSquared(points[points.Count - 1]) > 1e-4f)
+                    points.Add(p);
+            if (_Closed && points.Count > 2 && points[0].DistanceSquared(points[points.Count - 1]) <= 1e-4f)
+                points.RemoveAt(points.Count - 1);
+            // The left normal (-y, x) of each segment points inside a ring of positive area.
+            float offset = _Closed && CRUISE.Math3D.Utility.PolygonArea(points) < 0 ? -_HalfStroke : _HalfStroke;
+            List<Point> inside = new List<Point>();
+            List<Point> outside = new List<Point>();
+            int count = points.Count;
+            for (int i = 0; i < count; i++)
+            {
+                // An open path's end points have one segment only; a closed ring wraps around.
+                Point before = (_Closed || i > 0) ? LeftNormal(points[(i + count - 1) % count], points[i]) : LeftNormal(points[i], points[i + 1]);
+                Point after = (_Closed || i < count - 1) ? LeftNormal(points[i], points[(i + 1) % count]) : before;
+                // The mitre lies on the bisector of the two normals, lengthened so both offset
+                // segments keep their distance; the limit 4 of stroke-miterlimit caps sharp turns.
+                Point mitre = (before + after) * (offset / Math.Max(1 + before.Dot(after), 0.125f));
+                inside.Add(points[i] + mitre);
+                outside.Add(points[i] - mitre);
+            }
+            List<List<Point>> edges = new List<List<Point>>();
+            edges.Add(inside);
+            edges.Add(outside);
+            return edges;
+        }
+
+        private static Point LeftNormal(Point from, Point to)
+        {
+            Point direction = (to - from).Normalize();
+            return new Point(-direction.Y, direction.X);
         }
 
         //Saves all edges to a file
@@ -296,7 +333,7 @@ namespace CRUISE.Rendering.SVG
             sw.Close();
         }
 
-        Point Current = new Point(0, 0);
+        internal Point Current = new Point(0, 0);
         Point Start = new Point(0, 0);
 
         /// <summary>
@@ -379,9 +416,9 @@ namespace CRUISE.Rendering.SVG
             //Reflect p2
             ShorthandPoint = end + (end - p2);
             //Build interpolated
-            for (float interp = 0.0f; interp < 1; interp += .1f)
+            for (int step = 1; step <= 10; step++)
             {
-                Point newpoint = start.CubicInterpolate(p, p2, end, interp);
+                Point newpoint = start.CubicInterpolate(p, p2, end, step / 10f);
                 LineTo(newpoint, false);
             }
         }
@@ -399,9 +436,9 @@ namespace CRUISE.Rendering.SVG
             //Reflect p2
             ShorthandPoint = end + (end - p2);
             //Build interpolated
-            for (float interp = 0; interp < 1; interp += 0.1f)
+            for (int step = 1; step <= 10; step++)
             {
-                Point newpoint = start.CubicInterpolate(sp, p2, end, interp);
+                Point newpoint = start.CubicInterpolate(sp, p2, end, step / 10f);
                 LineTo(newpoint, false);
             }
         }
@@ -414,9 +451,9 @@ namespace CRUISE.Rendering.SVG
 
             ShorthandPoint = ep + (ep - sp);
             // Build interpolated path
-            for (float interp = .05f; interp < 1; interp += 0.1f)
+            for (int step = 1; step <= 10; step++)
             {
-                Point newpoint = lp.QuadraticInterpolate(sp, ep, interp);
+                Point newpoint = lp.QuadraticInterpolate(sp, ep, step / 10f);
                 LineTo(newpoint, false);
             }
         }
@@ -429,9 +466,9 @@ namespace CRUISE.Rendering.SVG
 
             ShorthandPoint = ep + (ep - sp);
             // Build interpolated path
-            for (float interp = .05f; interp < 1; interp += 0.1f)
+            for (int step = 1; step <= 10; step++)
             {
-                Point newpoint = lp.QuadraticInterpolate(sp, ep, interp);
+                Point newpoint = lp.QuadraticInterpolate(sp, ep, step / 10f);
                 LineTo(newpoint, false);
             }
         }

@@ -37,17 +37,27 @@ namespace CRUISE.Script.Lua {
             int err = Tao.Lua.Lua.luaL_loadstring(_LuaState, src);
             if (err == 0) {
                 // The chunk only runs when it loaded without error; one result is kept on the
-                // stack.
+                // stack until it is read below.
                 err = Tao.Lua.Lua.lua_pcall(_LuaState, 0, 1, 0);
             }
             Console.Out.Flush();
-            // Reads the top of the stack, which is the chunk's result or the error message.
+            // Reads the top of the stack, which is the chunk's result or the error message (null
+            // when the chunk returns nothing), then pops it.
             String output = Tao.Lua.Lua.lua_tostring(_LuaState, -1);
-            output.ToCharArray();
+            Tao.Lua.Lua.lua_pop(_LuaState, 1);
         }
 
+        /// <summary>
+        /// Calls the global function of that name without arguments. Returns its result as
+        /// lua_tostring reads it (a string for a string or number, otherwise null), or null when
+        /// the call fails.
+        /// </summary>
         public object Execute(string function) {
-            return null;
+            Tao.Lua.Lua.lua_getglobal(_LuaState, function);
+            int err = Tao.Lua.Lua.lua_pcall(_LuaState, 0, 1, 0);
+            String output = err == 0 ? Tao.Lua.Lua.lua_tostring(_LuaState, -1) : null;
+            Tao.Lua.Lua.lua_pop(_LuaState, 1);
+            return output;
         }
         #endregion
     }

@@ -16,6 +16,11 @@ namespace CRUISE.Math3D.Noise.Modules
             get{ return (1); }
         }
 
+        public RotatePoint()
+        {
+            SetAngles(0, 0, 0);
+        }
+
         private double m_x1Matrix;
         private double m_x2Matrix;
         private double m_x3Matrix;

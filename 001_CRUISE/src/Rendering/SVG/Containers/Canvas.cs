@@ -4,10 +4,10 @@ using CRUISE.Rendering.SVG.Attribs;
 namespace CRUISE.Rendering.SVG.Containers
 {
     /// <summary>
-    /// Container for the root drawing element; its attributes are loaded but not used when
-    /// rendering.
+    /// Container for the root &lt;svg&gt; element, which LoadTag maps by this class's name; its
+    /// attributes are loaded but not used when rendering.
     /// </summary>
-    class Canvas : BasicContainer
+    class Svg : BasicContainer
     {
         string _Version;
         string _baseProfile;

@@ -119,13 +119,48 @@ namespace CRUISE.Rendering.SVG.Shapes
                 brush.CubicCurve(op.Params[i], op.Params[i + 1], op.Params[i + 2], op.Params[i + 3], true);
               }
               break;
+            case "H":
+              for (int i = 0; i < op.Params.Count; i++)
+              {
+                brush.LineTo(op.Params[i], brush.Current.Y, false);
+              }
+              break;
+            case "h":
+              for (int i = 0; i < op.Params.Count; i++)
+              {
+                brush.LineTo(op.Params[i], 0, true);
+              }
+              break;
+            case "V":
+              for (int i = 0; i < op.Params.Count; i++)
+              {
+                brush.LineTo(brush.Current.X, op.Params[i], false);
+              }
+              break;
+            case "v":
+              for (int i = 0; i < op.Params.Count; i++)
+              {
+                brush.LineTo(0, op.Params[i], true);
+              }
+              break;
+            // Arcs give the rotation in degrees, while the brush takes radians and an absolute
+            // end point.
+            case "A":
+            case "a":
+              for (int i = 0; i < op.Params.Count; i += 7)
+              {
+                Point end = new Point(op.Params[i + 5], op.Params[i + 6]);
+                if (op.Command == "a")
+                  end += brush.Current;
+                brush.EllipticalArc(op.Params[i], op.Params[i + 1], op.Params[i + 2] * Angle.ToRad, (byte)op.Params[i + 3], (byte)op.Params[i + 4], end.X, end.Y);
+              }
+              break;
             case "Z":
             case "z":
               brush.ClosePath();
               break;
             default:
-              // Unhandled commands, such as arcs, are skipped, and their numbers are skipped with
-              // them.
+              // Unknown commands are skipped, and their numbers are skipped with them.
               Console.WriteLine("Path command '{0}' not handled yet", op.Command);
               break;
           }

@@ -16,7 +16,7 @@ namespace CRUISE.Rendering.SVG.Shapes {
             new Conditional(),
             new Style(),
             new Paint(),
-            new Color(),
+            new CRUISE.Rendering.SVG.Attribs.Color(),
             new Opacity(),
             new Graphics(),
             new Clip(),
