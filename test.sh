@@ -9,4 +9,4 @@ export SDL_AUDIODRIVER=dummy
 run=()
 [ -n "$DISPLAY" ] || run=(xvfb-run -a -s "-screen 0 1024x768x24 -nolisten tcp")
 set +e
-"${run[@]}" mono ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe tests/CRUISE.Tests/bin/Debug/net48/CRUISE.Tests.dll -parallel none
+"${run[@]}" mono "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe tests/CRUISE.Tests/bin/Debug/net48/CRUISE.Tests.dll -parallel none

@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.IO;
 using CRUISE.Configure;
 using CRUISE.Rendering;
@@ -33,6 +34,21 @@ namespace CRUISE.Tests
             Assert.Equal(600, settings.VideoMode.Height);
             Assert.Equal(32, settings.ColorDepth);
             Assert.False(settings.Fullscreen);
+        }
+
+        [Fact]
+        public void FrameTimeKeepsFractionsOfAMillisecond()
+        {
+            Status status = new Status();
+            status.FrameStart();
+            Stopwatch wait = Stopwatch.StartNew();
+            while (wait.Elapsed.TotalMilliseconds < 0.3)
+            {
+            }
+            status.FrameEnd(0);
+            // Whole milliseconds would give 0 here, or a value without a fraction.
+            Assert.True(status.FrameTime >= 0.0003f);
+            Assert.NotEqual(0, System.Math.Round(status.FrameTime * 1000 % 1, 6));
         }
 
         [Fact]
