@@ -1,8 +1,10 @@
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using CRUISE.Configure;
 using CRUISE.Rendering;
 using CRUISE.Rendering.Entities;
+using CRUISE.Threading;
 using Xunit;
 
 namespace CRUISE.Tests
@@ -28,6 +30,8 @@ namespace CRUISE.Tests
             Assert.Contains(". Bob              75", table.Value);
             Assert.StartsWith("Enter Username :\n ", GameFixture.Field<Text>(_Fixture.Game, "UsernameEntry").Value);
             Assert.Equal(800, _Fixture.Engine.Window.Width);
+            // The game adds itself as a job beside the render thread, run each frame.
+            Assert.Contains(_Fixture.Game, GameFixture.Field<List<Job>>(_Fixture.Engine.Manager, "_BeforeEveryFrameJobQueue"));
 
             Settings settings = new Settings();
             settings.Load(new StreamReader(Path.Combine(_Fixture.Folder, "Config.ini")));

@@ -24,8 +24,9 @@ namespace CRUISE.Threading
         AfterNextFrame,
         AfterEveryFrame,
         /// <summary>
-        /// JobManager.AddJob keeps no queue for this mode, so a job added with it is not run.
+        /// Another name for BeforeEveryFrame: the job is handed to the thread pool each frame and
+        /// runs beside the render thread while the frame draws.
         /// </summary>
-        AsyncRenderThread
+        AsyncRenderThread = BeforeEveryFrame
     }
 }
