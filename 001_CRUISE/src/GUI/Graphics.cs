@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using CRUISE.Rendering;
-using Tao.OpenGl;
 
 namespace CRUISE.GUI
 {
@@ -22,8 +21,7 @@ namespace CRUISE.GUI
                 _Targets.Peek().Unbind();
             _Targets.Push(target);
             target.Bind();
-            Gl.glClearColor(target.BackColor.R, target.BackColor.G, target.BackColor.B, target.BackColor.A);
-            Gl.glClear(Gl.GL_COLOR_BUFFER_BIT | Gl.GL_DEPTH_BUFFER_BIT);
+            target.ClearToBackColor();
         }
 
         /// <summary>

@@ -44,13 +44,13 @@ namespace CRUISE.Physics
             set { _Rotation = value; }
         }
 
-        public virtual Vector GlobalLocation
+        public Vector GlobalLocation
         {
             get { return _Location; }
             set { _Location = value; }
         }
 
-        public virtual Quaternion GlobalRotation
+        public Quaternion GlobalRotation
         {
             get { return _Rotation; }
             set { _Rotation = value; }

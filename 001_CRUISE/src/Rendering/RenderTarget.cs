@@ -121,11 +121,17 @@ namespace CRUISE.Rendering
         {
             Bind();
             if (_Clear)
-            {
-                Gl.glClearColor(_BackColor.R, _BackColor.G, _BackColor.B, _BackColor.A);
-                Gl.glClear(Gl.GL_COLOR_BUFFER_BIT | Gl.GL_DEPTH_BUFFER_BIT);
-            }
+                ClearToBackColor();
             _Pipe.Render();
+        }
+
+        /// <summary>
+        /// Clears the colour and depth buffers of the bound target to BackColor.
+        /// </summary>
+        public void ClearToBackColor()
+        {
+            Gl.glClearColor(_BackColor.R, _BackColor.G, _BackColor.B, _BackColor.A);
+            Gl.glClear(Gl.GL_COLOR_BUFFER_BIT | Gl.GL_DEPTH_BUFFER_BIT);
         }
 
         public virtual void Close()

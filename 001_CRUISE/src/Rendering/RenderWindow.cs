@@ -12,7 +12,6 @@ namespace CRUISE.Rendering
     {
         #region Members
         private string _Caption;
-        private IntPtr _Surface;
         #endregion
 
         #region Constructors
@@ -31,8 +30,7 @@ namespace CRUISE.Rendering
                 flags |= Sdl.SDL_FULLSCREEN;
             if (resizeable)
                 flags |= Sdl.SDL_RESIZABLE;
-            _Surface = Sdl.SDL_SetVideoMode(width, height, depth, flags);
-            if (_Surface == IntPtr.Zero)
+            if (Sdl.SDL_SetVideoMode(width, height, depth, flags) == IntPtr.Zero)
                 throw new Exception("Could not set the video mode: " + Sdl.SDL_GetError());
             Caption = caption;
             Clear = true;
