@@ -120,15 +120,20 @@ namespace CRUISE.Tests
         public void GetFileInfoParsesTheDescriptionAndCallsBack()
         {
             File.WriteAllText(Path.Combine(_Folder, "info.xml"), Description);
+            Directory.CreateDirectory(Path.Combine(_Folder, "parts"));
+            File.WriteAllText(Path.Combine(_Folder, "parts", "info.xml"), Description);
             List<string> calls = new List<string>();
             FileInfo found = null;
             Within(() =>
             {
                 _System.GetFileInfo("info.xml", (name, nfo) => { calls.Add(name); found = nfo; });
                 _System.GetFileInfo("none.xml", (name, nfo) => calls.Add(name + (nfo == null ? ":null" : "")));
+                // Found under the name asked for, not the Name inside the description.
+                _System.GetFileInfo("parts/info.xml", (name, nfo) => calls.Add(name + ":" + nfo.FileName));
+                _System.GetFileInfo("parts/info.xml", (name, nfo) => calls.Add("again"));
                 return 0;
             });
-            Assert.Equal(new[] { "info.xml", "none.xml:null" }, calls);
+            Assert.Equal(new[] { "info.xml", "none.xml:null", "parts/info.xml:info.xml", "again" }, calls);
             AssertDescription(found);
             AssertDescription(Within(() => _System.LocalGetFileInfo("info.xml")));
         }

@@ -31,6 +31,11 @@ namespace CRUISE.Tests
 
             Assert.Equal(90, new Point(1, 0).AngleTo(new Point(0, 1)).Degrees, 3);
             Assert.Equal(270, new Point(0, 1).AngleTo(new Point(1, 0)).Degrees, 3);
+            // Parallel: the dot of the unit vectors rounds past 1 or -1.
+            Assert.Equal(0, new Point(-0.6f, -0.6f).AngleTo(new Point(-1.2f, -1.2f)).Degrees, 3);
+            Assert.Equal(180, new Point(0.6f, 0.6f).AngleTo(new Point(-1.2f, -1.2f)).Degrees, 3);
+            Point turned = new Point(1, 0).RotateReverse(Angle.Degree(90));
+            Assert.Equal(1, turned.Length, 5);
             Assert.Equal(new Point(1, 1), new Point(0, 0).QuadraticInterpolate(new Point(1, 2), new Point(2, 0), 0.5f));
 
             Assert.Equal(270, Angle.Degree(-90).Degrees, 3);

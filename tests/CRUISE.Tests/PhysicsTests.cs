@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using CRUISE.Math3D;
 using CRUISE.Physics;
 using Xunit;
@@ -50,6 +51,14 @@ namespace CRUISE.Tests
             MathTests.Near(new Vector(0.6f, 0.6f, b.Location.Z), b.Location);
             Assert.Equal(-10, b.Velocity.Z, 4);
             Assert.Equal(a.Location.Z, b.Location.Z);
+
+            // Touching after the first sub-step within float rounding; Run must still end.
+            simulation = new Simulation();
+            simulation.Add(Body(Vector.Zero, Vector.Zero));
+            PhysicsObject e = Body(new Vector(1.5f, 1.5f, 0), new Vector(-3, -1.5f, 0));
+            e.BoundsRadius = 0.75f;
+            simulation.Add(e);
+            Assert.True(Task.Run(() => simulation.Run(1)).Wait(10000), "Run did not end");
         }
 
         [Fact]

@@ -150,12 +150,11 @@ namespace CRUISE.IO
 
         private void HandleFileInfoDelegate(string filename, FileInfo nfo)
         {
-            string key = nfo == null ? filename : nfo.FileName;
-            if (_FileInfoDelegates.ContainsKey(key))
+            if (_FileInfoDelegates.ContainsKey(filename))
             {
-                foreach (FileInfoDelegate del in _FileInfoDelegates[key])
+                foreach (FileInfoDelegate del in _FileInfoDelegates[filename])
                     del(filename, nfo);
-                _FileInfoDelegates.Remove(key);
+                _FileInfoDelegates.Remove(filename);
             }
         }
 

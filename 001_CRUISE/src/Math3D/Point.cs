@@ -137,18 +137,11 @@ namespace CRUISE.Math3D
             // return NaN.
             Angle retval = new Angle((float)Math.Acos(this.Normalize().Dot(_Location.Normalize())), false);
 
-			// NaN is never equal to itself, so this test never succeeds and the fallback below
-			// does not run.
+			// float.Equals holds for NaN, so the fallback runs: parallel vectors are 0 or 180
+			// degrees apart, as the sign of the dot says.
 			if (retval.Degrees.Equals(float.NaN))
 			{
-				if (X == _Location.X)
-				{
-					if (Y < 0)
-						retval.Degrees = 270;
-					else
-						retval.Degrees = 90;
-				}
-				else if (X < 0)
+				if (Dot(_Location) < 0)
 				{
 					retval.Degrees = 180;
 				}
@@ -198,7 +191,7 @@ namespace CRUISE.Math3D
 		{
 			Angle a = Angle.ATan(this);
 			a -= angle;
-			return new Point((float)Math.Sin(a.Radians) * X, (float)Math.Cos(a.Radians) * Y);
+			return new Point((float)Math.Sin(a.Radians) * Length, (float)Math.Cos(a.Radians) * Length);
 		}
 
         public Point LinearInterpolate(Point point, float percent)

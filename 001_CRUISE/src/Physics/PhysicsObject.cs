@@ -126,7 +126,7 @@ namespace CRUISE.Physics
 
         /// <summary>
         /// Time from now at which the two bounding spheres, moving at their velocities, first
-        /// touch; NaN when they never meet, or already touch or overlap.
+        /// touch; NaN when they never meet, or already touch or overlap, within float rounding.
         /// </summary>
         public float GetIntersectTime(PhysicsObject physicsObject)
         {
@@ -137,7 +137,7 @@ namespace CRUISE.Physics
             float r = BoundsRadius + physicsObject.BoundsRadius;
             float a = v.Dot(v), b = d.Dot(v), c = d.Dot(d) - r * r;
             float discriminant = b * b - a * c;
-            if (c <= 0 || b >= 0 || discriminant < 0)
+            if (c <= r * r * 1e-5f || b >= 0 || discriminant < 0)
                 return float.NaN;
             return (-b - (float)Math.Sqrt(discriminant)) / a;
         }

@@ -59,7 +59,7 @@ namespace CRUISE.Physics
                     earlyoverlap.Left.Activate();
                     earlyoverlap.Right.Activate();
                 }
-                // If earliest is zero the loop makes no progress and repeats with the same state.
+                // A pair that already touches gives NaN, not zero, so each sub-step moves i on.
                 i += earliest;
             }
         }
