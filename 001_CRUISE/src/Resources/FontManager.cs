@@ -445,7 +445,8 @@ namespace CRUISE.Resources {
 
         /// <summary>
         /// Only the first encoding subtable is used, with its offset measured from the cmap start.
-        /// Formats 2 through 12 are accepted but map no letters, so glyphs keep the default char.
+        /// Formats 0 and 4 map letters; formats 2, 6, 8, 10 and 12 are accepted but map none, so
+        /// glyphs keep the default char.
         /// </summary>
         private void LoadCMap() {
             var pos = r.BaseStream.Position;
@@ -467,6 +468,7 @@ namespace CRUISE.Resources {
                     break;
 
                 case 4:
+                    LoadCmap4(r);
                     break;
 
                 case 6:
@@ -501,6 +503,51 @@ namespace CRUISE.Resources {
                     }
                     catch {
                         Console.WriteLine("Warning : Stripped a glyph from font");
+                    }
+                }
+            }
+
+            /// <summary>
+            /// Format 4 maps codes in segments StartCode..EndCode. A segment whose IdRangeOffset is
+            /// 0 adds IdDelta to the code (modulo 65536); any other takes the index from the glyph
+            /// index array, IdRangeOffset bytes on from the segment's own IdRangeOffset entry, and
+            /// adds IdDelta to it unless it is 0. Glyph 0 is the missing glyph and gets no letter.
+            /// </summary>
+            private void LoadCmap4(BinaryReader r) {
+                // Skips length and language. Twice the segment count and three binary search
+                // fields follow, then the arrays, with a reserved word after the end codes.
+                r.ReadBytes(4);
+                var segcount = reverse(r.ReadUInt16()) / 2;
+                r.ReadBytes(6);
+                Func<ushort[]> array = () => {
+                    var a = new ushort[segcount];
+                    for (int i = 0; i < a.Length; i++) {
+                        a[i] = reverse(r.ReadUInt16());
+                    }
+                    return a;
+                };
+                var ends = array();
+                r.ReadUInt16();
+                var starts = array();
+                var deltas = array();
+                var rangepos = r.BaseStream.Position;
+                var ranges = array();
+                for (int i = 0; i < segcount; i++) {
+                    for (int c = starts[i]; c <= ends[i]; c++) {
+                        int glyph;
+                        if (ranges[i] == 0) {
+                            glyph = (c + deltas[i]) & 0xFFFF;
+                        }
+                        else {
+                            r.BaseStream.Seek(rangepos + 2 * i + ranges[i] + 2 * (c - starts[i]), SeekOrigin.Begin);
+                            glyph = reverse(r.ReadUInt16());
+                            if (glyph != 0) {
+                                glyph = (glyph + deltas[i]) & 0xFFFF;
+                            }
+                        }
+                        if (glyph != 0 && glyph < Glyphs.Length) {
+                            Glyphs[glyph].Letter = (char)c;
+                        }
                     }
                 }
             }
@@ -579,6 +626,10 @@ namespace CRUISE.Resources {
 
             private void LoadGlyphs(FontTableEntry e) {
                 foreach (var glyph in Glyphs) {
+                    // An empty glyph, such as the space, has no bytes and so no outline.
+                    if (glyph.FileLength == 0) {
+                        continue;
+                    }
                     // Glyph offsets are relative to the start of the glyf table.
                     r.BaseStream.Seek((long)(glyph.FileOffset + e.Offset), SeekOrigin.Begin);
                     LoadGlyph(glyph);
