@@ -7,6 +7,9 @@ using CRUISE.GUI.Widgets;
 using CRUISE.Input;
 using CRUISE.Math3D;
 using CRUISE.Rendering;
+using CRUISE.Rendering.Entities;
+using CRUISE.Rendering.Pipeline;
+using CRUISE.Rendering.Pipeline.Stages;
 using CRUISE.Rendering.Voxel;
 using Tao.OpenGl;
 using Tao.Sdl;
@@ -47,6 +50,7 @@ namespace CRUISE.Tests
     {
         private GameFixture _Fixture;
         private List<Widget> _Added = new List<Widget>();
+        private Stage _Scene;
 
         public GuiTests(GameFixture fixture)
         {
@@ -63,6 +67,17 @@ namespace CRUISE.Tests
         {
             foreach (Widget widget in _Added)
                 _Fixture.Engine.GUI.Root.Remove(widget);
+            _Fixture.Engine.Window.Pipe.Remove(_Scene);
+        }
+
+        /// <summary>
+        /// Adds to the pipe an entity that draws nothing but leaves its base colour #3366cc current.
+        /// </summary>
+        private static Stage Tint(Pipe pipe)
+        {
+            RenderEntity entity = (RenderEntity)pipe.Add(new RenderMacro());
+            entity.BaseColor = new Color(0.2f, 0.4f, 0.8f, 1);
+            return entity;
         }
 
         private Widget Load(string file, string xml)
@@ -183,6 +198,8 @@ namespace CRUISE.Tests
             _Fixture.Frames(1);
             Redraw();
             int wall = Pixel(150, 25);
+            // The scene's coloured entity does not tint the widgets, nested or not.
+            _Scene = Tint(_Fixture.Engine.Window.Pipe);
             Container window = (Container)Load("gui-draw.layout", "<Window X='100' Y='40' Width='200' Height='100' Theme='GuiRed'>"
                 + "<GuiProbe X='20' Y='30' Width='50' Height='40'><Theme><Backcolor>#00ff00</Backcolor></Theme></GuiProbe></Window>");
             GuiProbe child = (GuiProbe)window.Children[0];
@@ -241,9 +258,11 @@ namespace CRUISE.Tests
             mesh[-1, 0, 0] = 2;
             mesh.Location = new Vector(-0.5f, -0.5f, -4);
             editor.Mesh = mesh;
+            Tint(editor.Target.Pipe);
             _Fixture.Frames(1);
             Redraw();
-            // Material 1 is (0, 0.29, 1); the face towards the camera is shaded by 0.65.
+            // Material 1 is (0, 0.29, 1); the face towards the camera is shaded by 0.65. The colour
+            // the viewer's last entity left does not tint it.
             int shown = Pixel(480, 360);
             Assert.InRange(shown >> 16, 0, 2);
             Assert.InRange((shown >> 8) & 0xff, 46, 50);

@@ -63,7 +63,7 @@ namespace CRUISE.Tests
         private void Draw(string body)
         {
             XmlDocument document = new XmlDocument();
-            document.LoadXml("<svg xmlns='http://www.w3.org/2000/svg' width='200' height='100'>" + body + "</svg>");
+            document.LoadXml("<svg xmlns='http://www.w3.org/2000/svg' width='320' height='100'>" + body + "</svg>");
             SVGObject root = SVGObject.LoadTag(document.DocumentElement);
 
             _Width = _Fixture.Engine.Window.Width;
@@ -129,7 +129,8 @@ namespace CRUISE.Tests
         public void StrokesAreStrokeWidthWideAroundOpenAndClosedPaths()
         {
             Draw("<path d='M 20 10 L 60 10 L 60 40 L 20 40 z' fill='#0000ff' stroke='#00ff00' stroke-width='4'/>"
-                + "<path d='M 80 70 L 120 70 L 120 90' fill='#ff0000' stroke='#00ff00' stroke-width='6'/>");
+                + "<path d='M 80 70 L 120 70 L 120 90' fill='#ff0000' stroke='#00ff00' stroke-width='6'/>"
+                + "<path d='M 140 10 L 180 10 L 180 40 L 140 40 z' style='fill: #ff00ff; stroke: #0000ff; stroke-width: 4'/>");
             // Closed: a band from 2 outside to 2 inside each edge, mitred at the corners, the fill within.
             Assert.Equal("#00ff00", Pixel(40, 8));
             Assert.Equal("#00ff00", Pixel(40, 11));
@@ -152,13 +153,21 @@ namespace CRUISE.Tests
             Assert.Equal("#00ff00", Pixel(117, 89));
             Assert.Equal("#000000", Pixel(120, 90));
             Assert.Equal("#000000", Pixel(110, 80));
+            // A style's names and values may have blanks around them.
+            Assert.Equal("#0000ff", Pixel(160, 8));
+            Assert.Equal("#ff00ff", Pixel(160, 25));
         }
 
         [Fact]
-        public void CurvesArcsAndLinesReachTheirEndPoints()
+        public void CurvesArcsMovesAndLinesReachTheirEndPoints()
         {
-            // Each relative segment starts where the curve or arc before it ended.
-            Draw("<path d='M 10 50 C 10 10 50 10 50 50 h 20 q 20 -40 40 0 v 20 a 20 20 0 0 1 -30 0 V 90 H 60' fill='none' stroke='#00ff00' stroke-width='4'/>");
+            // Each relative segment starts where the curve or arc before it ended. A path's first m
+            // is absolute, and further pairs of a move are lines. Arc radii too short for the chord
+            // (by far, or by rounding) grow until they reach: both arcs here are semicircles.
+            Draw("<path d='M 10 50 C 10 10 50 10 50 50 h 20 q 20 -40 40 0 v 20 a 20 20 0 0 1 -30 0 V 90 H 60' fill='none' stroke='#00ff00' stroke-width='4'/>"
+                + "<path d='m 150 10 40 0 0 30 z' fill='#0000ff'/><path d='M 210 10 250 10 250 40 z' fill='#ff0000'/>"
+                + "<path d='M 140 80 A 5 5 0 0 1 200 80' fill='none' stroke='#00ff00' stroke-width='4'/>"
+                + "<path d='M 260 50 A 24.999 24.999 0 0 0 310 50' fill='none' stroke='#00ff00' stroke-width='4'/>");
             Assert.Equal("#00ff00", Pixel(30, 20));
             Assert.Equal("#00ff00", Pixel(60, 50));
             Assert.Equal("#000000", Pixel(60, 46));
@@ -170,6 +179,15 @@ namespace CRUISE.Tests
             Assert.Equal("#00ff00", Pixel(70, 90));
             Assert.Equal("#00ff00", Pixel(60, 90));
             Assert.Equal("#000000", Pixel(59, 90));
+            Assert.Equal("#0000ff", Pixel(186, 12));
+            Assert.Equal("#000000", Pixel(154, 36));
+            Assert.Equal("#ff0000", Pixel(246, 12));
+            Assert.Equal("#000000", Pixel(214, 36));
+            Assert.Equal("#00ff00", Pixel(170, 50));
+            Assert.Equal("#00ff00", Pixel(198, 70));
+            Assert.Equal("#000000", Pixel(198, 90));
+            Assert.Equal("#00ff00", Pixel(285, 74));
+            Assert.Equal("#000000", Pixel(285, 26));
         }
     }
 }

@@ -170,7 +170,8 @@ namespace CRUISE.GUI
 					_Invalidated = false;
 				}
 				// Drawn at X and Y, not RealX and RealY, so the quad is placed relative to the
-				// current transform.
+				// current transform; in white, so that the colour the scene left does not tint it.
+				Gl.glColor4f(1, 1, 1, 1);
 				_Target.TargetTexture.Bind(0);
 				Gl.glBegin(Gl.GL_QUADS);
 				{

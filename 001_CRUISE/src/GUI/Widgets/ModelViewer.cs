@@ -22,6 +22,8 @@ namespace CRUISE.GUI.Widgets
 			graphics.Push(Target);
 			Target.Pipe.Render();
 			graphics.Pop();
+			// In white, so that the colour the pipe's last entity left does not tint it.
+			Gl.glColor4f(1, 1, 1, 1);
 			Target.TargetTexture.Bind(0);
 			Gl.glBegin(Gl.GL_QUADS);
 			{

@@ -484,7 +484,7 @@ namespace CRUISE.Rendering.SVG
             float startangle;
             float sweepangle;
             Point center;
-            CalcCenter(Current, end, radius, x_axis_rotation, large_arc_flag,
+            CalcCenter(Current, end, ref radius, x_axis_rotation, large_arc_flag,
                 sweep_flag, out center, out startangle, out sweepangle);
             // The arc is drawn in 10 equal steps, giving 11 points from the start angle to start
             // plus sweep.
@@ -496,7 +496,7 @@ namespace CRUISE.Rendering.SVG
             }
         }
 
-        private Point CalcCenter(Point start, Point end, Point radius, float rotation, byte fa, byte fs, out Point center, out float startangle, out float endangle)
+        private Point CalcCenter(Point start, Point end, ref Point radius, float rotation, byte fa, byte fs, out Point center, out float startangle, out float endangle)
         {
             // The rotation is passed straight to Math.Cos and Math.Sin, so it is taken in radians.
             float cos_rot = (float)Math.Cos(rotation);
@@ -507,16 +507,21 @@ namespace CRUISE.Rendering.SVG
             Point p1 = (start - end) / 2;
             Point p2 = new Point(cos_rot * p1.X + sin_rot * p1.Y, -sin_rot * p1.X + cos_rot * p1.Y);
 
-            Point radius2 = radius * radius;
             Point p2_2 = p2 * p2;
+            // Radii too small to reach the end point are scaled up until they just do, as the
+            // SVG spec's arc notes say; the caller draws with the scaled radii.
+            float lambda = p2_2.X / (radius.X * radius.X) + p2_2.Y / (radius.Y * radius.Y);
+            if (lambda > 1)
+                radius *= (float)Math.Sqrt(lambda);
+            Point radius2 = radius * radius;
             
             float factor1 = (radius2.X * radius2.Y) - (radius2.X * p2_2.Y) - (radius2.Y * p2_2.X);
             float factor2 = (radius2.X * p2_2.Y) + (radius2.Y * p2_2.X);
             
-            // If the radii are too small to reach the end point, factor1 is negative and Sqrt
-            // gives NaN; if start equals end, factor2 is 0.
+            // Radii that just reach leave factor1 at 0, or a little below by rounding, which is
+            // taken as 0; if start equals end, factor2 is 0.
             float factor = factor1 / factor2;
-            factor = (float)Math.Sqrt(factor);
+            factor = (float)Math.Sqrt(Math.Max(factor, 0));
 
             Point tr = new Point(radius.X * p2.Y / radius.Y, -(radius.Y * p2.X / radius.X)); 
             tr *= factor;

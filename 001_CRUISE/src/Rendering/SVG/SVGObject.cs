@@ -41,10 +41,11 @@ namespace CRUISE.Rendering.SVG
             if (_Attribs.Contains("style") && _Attribs["style"].Length > 0)
             {
                 // Splitting on both ';' and ':' pairs the pieces as name, value; a trailing ';' or
-                // a value containing ':' shifts the pairing, and whitespace is not trimmed.
+                // a value containing ':' shifts the pairing. Blanks around names and values are
+                // dropped.
                 string[] styles = _Attribs["style"].Split(new char[] { ';', ':' });
                 for (int i = 0; i + 1 < styles.Length; i += 2)
-                    _Attribs[styles[i]] = styles[i + 1];
+                    _Attribs[styles[i].Trim()] = styles[i + 1].Trim();
             }
         }
 

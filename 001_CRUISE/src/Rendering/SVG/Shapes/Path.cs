@@ -49,13 +49,15 @@ namespace CRUISE.Rendering.SVG.Shapes
         {
           switch (op.Command)
           {
-            // Only the first pair is used, so any extra coordinate pairs after a move are ignored
-            // rather than drawn as lines.
+            // A path's first m is absolute, as no point comes before it; further coordinate pairs
+            // after a move are lines, relative after m.
             case "M":
-              brush.MoveTo(new Point(op.Params[0], op.Params[1]), false);
-              break;
             case "m":
-              brush.MoveTo(new Point(op.Params[0], op.Params[1]), true);
+              brush.MoveTo(new Point(op.Params[0], op.Params[1]), op.Command == "m" && op != po[0]);
+              for (int i = 2; i < op.Params.Count; i += 2)
+              {
+                brush.LineTo(op.Params[i], op.Params[i + 1], op.Command == "m");
+              }
               break;
             case "L":
               for (int i = 0; i < op.Params.Count; i += 2)
