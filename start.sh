@@ -22,7 +22,7 @@ if [ -z "$PORT" ]; then
 fi
 
 run=()
-[ -n "$DISPLAY" ] || run=(xvfb-run -a -s "-screen 0 1024x768x24 -nolisten tcp")
+[ -n "$DISPLAY" ] || run=(xvfb-run -a -s "-screen 0 1024x768x24 -nolisten tcp -noreset")
 
 cd 002_OBROLIX/bin/Debug
 set +e
