@@ -195,7 +195,7 @@ namespace CRUISE.Resources {
             /// <summary>
             /// Rebuilds each contour from on-curve and off-curve points. Flag bit 0 marks an
             /// on-curve point. Curves are flattened into line segments and then triangulated.
-            /// Glyphs with no contours, such as blanks and compound glyphs, yield an empty buffer.
+            /// Glyphs with no contours, such as blanks, yield an empty buffer.
             /// </summary>
             private VertexBuffer<FontVertex> GenerateGlyphGeometry(Glyph g) {
                 VertexBuffer<FontVertex> vb = new VertexBuffer<FontVertex>(DrawMode.Triangles);
@@ -432,14 +432,22 @@ namespace CRUISE.Resources {
             hhea.NumOfLongHorMetrics = reverse(r.ReadUInt16());
         }
 
+        /// <summary>
+        /// Reads the advance from each of hhea's NumOfLongHorMetrics pairs; every glyph after
+        /// them keeps the last advance, as in a monospaced font.
+        /// </summary>
         private void LoadHtmx() {
-            for (int i = 0; i < hhea.NumOfLongHorMetrics && i < Glyphs.Length; i++) {
-                Glyphs[i].Width = reverse(r.ReadUInt16());
+            ushort width = 0;
+            for (int i = 0; i < Glyphs.Length; i++) {
+                if (i < hhea.NumOfLongHorMetrics) {
+                    width = reverse(r.ReadUInt16());
+                    r.ReadUInt16();
+                }
+                Glyphs[i].Width = width;
                 // Every glyph gets the same height, the font's Ascent minus Descent. Descent is
                 // normally negative, so this is the full line extent. A later vmtx pass overwrites
                 // it.
                 Glyphs[i].Height = (ushort)(hhea.Ascent - hhea.Descent);
-                r.ReadUInt16();
             }
         }
 
@@ -634,11 +642,16 @@ namespace CRUISE.Resources {
                     r.BaseStream.Seek((long)(glyph.FileOffset + e.Offset), SeekOrigin.Begin);
                     LoadGlyph(glyph);
                 }
+                // Compound glyphs are joined once every glyph is read, since a component can come
+                // after the compound that uses it.
+                foreach (var glyph in Glyphs) {
+                    ComposeGlyph(glyph);
+                }
             }
 
             private void LoadGlyph(Glyph g) {
                 // Reads the contour count, then skips the bounding box (four int16 values). Zero
-                // means an empty glyph. -1 marks a compound glyph, which leaves no outline here.
+                // means an empty glyph. -1 marks a compound glyph, built from other glyphs.
                 var numContours = reverse(r.ReadInt16());
                 reverse(r.ReadInt16());
                 reverse(r.ReadInt16());
@@ -648,7 +661,7 @@ namespace CRUISE.Resources {
                     return;
                 }
                 if (numContours == -1) {
-                    LoadCompoundGlyph();
+                    LoadCompoundGlyph(g);
                     return;
                 }
                 ushort[] contourEnds = new ushort[(int)numContours];
@@ -737,7 +750,77 @@ namespace CRUISE.Resources {
                 }
             }
 
-            private void LoadCompoundGlyph() {
+            /// <summary>
+            /// Reads a compound glyph's components: flags and glyph index, the x/y offset as words
+            /// (flag bit 0) or signed bytes, then one scale (bit 3), an x and a y scale (bit 6) or
+            /// a 2 x 2 transform (bit 7) in 2.14 fixed point, repeating while MORE_COMPONENTS (bit
+            /// 5) is set.
+            /// </summary>
+            private void LoadCompoundGlyph(Glyph g) {
+                g.Components = new List<GlyphComponent>();
+                ushort flags;
+                do {
+                    var c = new GlyphComponent();
+                    flags = reverse(r.ReadUInt16());
+                    c.Index = reverse(r.ReadUInt16());
+                    if ((flags & 1) != 0) {
+                        c.X = reverse(r.ReadInt16());
+                        c.Y = reverse(r.ReadInt16());
+                    }
+                    else {
+                        c.X = r.ReadSByte();
+                        c.Y = r.ReadSByte();
+                    }
+                    c.Scale = new float[] { 1, 0, 0, 1 };
+                    if ((flags & 8) != 0) {
+                        c.Scale[0] = c.Scale[3] = reverse(r.ReadInt16()) / 16384f;
+                    }
+                    else if ((flags & 64) != 0) {
+                        c.Scale[0] = reverse(r.ReadInt16()) / 16384f;
+                        c.Scale[3] = reverse(r.ReadInt16()) / 16384f;
+                    }
+                    else if ((flags & 128) != 0) {
+                        for (int i = 0; i < 4; i++) {
+                            c.Scale[i] = reverse(r.ReadInt16()) / 16384f;
+                        }
+                    }
+                    g.Components.Add(c);
+                } while ((flags & 32) != 0);
+            }
+
+            /// <summary>
+            /// Gives a compound glyph its components' outlines as one glyph: each point (x, y)
+            /// moves to (a x + c y + X, b x + d y + Y), and the contour ends shift past the points
+            /// already added. A component that is itself compound is joined first.
+            /// </summary>
+            private void ComposeGlyph(Glyph g) {
+                var components = g.Components;
+                if (components == null) {
+                    return;
+                }
+                g.Components = null;
+                var points = new List<Point>();
+                var flags = new List<byte>();
+                var ends = new List<ushort>();
+                foreach (var c in components) {
+                    var part = Glyphs[c.Index];
+                    ComposeGlyph(part);
+                    if (part.Points == null) {
+                        continue;
+                    }
+                    foreach (var end in part.ContourEndpoints) {
+                        ends.Add((ushort)(end + points.Count));
+                    }
+                    foreach (var p in part.Points) {
+                        points.Add(new Point(c.Scale[0] * p.X + c.Scale[2] * p.Y + c.X, c.Scale[1] * p.X + c.Scale[3] * p.Y + c.Y));
+                    }
+                    flags.AddRange(part.Flags);
+                }
+                if (ends.Count > 0) {
+                    g.Points = points.ToArray();
+                    g.Flags = flags.ToArray();
+                    g.ContourEndpoints = ends.ToArray();
+                }
             }
 
             /// <summary>
@@ -855,6 +938,18 @@ namespace CRUISE.Resources {
         public char Letter;
         public ushort Width;
         public ushort Height;
+        public List<GlyphComponent> Components;
+    }
+
+    /// <summary>
+    /// One part of a compound glyph: the glyph it draws, its offset, and its 2 x 2 transform
+    /// a, b, c, d.
+    /// </summary>
+    internal class GlyphComponent {
+        public ushort Index;
+        public float X;
+        public float Y;
+        public float[] Scale;
     }
 
     struct FontVertex {
