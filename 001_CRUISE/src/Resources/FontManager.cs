@@ -290,7 +290,14 @@ namespace CRUISE.Resources {
                     // instead of failing the whole font.
                     try {
                         Util.Geometry.Triangulator t = new Util.Geometry.Triangulator();
-                        var triangles = t.Triangulate(newcontours);
+                        // A compound glyph's components may overlap, as an accent on its letter
+                        // does, so each component's contours are triangulated on their own.
+                        var triangles = new List<Point>();
+                        int first = 0;
+                        foreach (var count in g.ContourGroups ?? new int[] { newcontours.Count }) {
+                            triangles.AddRange(t.Triangulate(newcontours.GetRange(first, count)));
+                            first += count;
+                        }
                         IndexBuffer ib = new IndexBuffer(DrawMode.Triangles);
                         foreach (var e in triangles) {
                             AddPoint(vb, ib, e, cache);
@@ -791,7 +798,8 @@ namespace CRUISE.Resources {
             /// <summary>
             /// Gives a compound glyph its components' outlines as one glyph: each point (x, y)
             /// moves to (a x + c y + X, b x + d y + Y), and the contour ends shift past the points
-            /// already added. A component that is itself compound is joined first.
+            /// already added, and ContourGroups records each component's contour count. A
+            /// component that is itself compound is joined first.
             /// </summary>
             private void ComposeGlyph(Glyph g) {
                 var components = g.Components;
@@ -802,6 +810,7 @@ namespace CRUISE.Resources {
                 var points = new List<Point>();
                 var flags = new List<byte>();
                 var ends = new List<ushort>();
+                var groups = new List<int>();
                 foreach (var c in components) {
                     var part = Glyphs[c.Index];
                     ComposeGlyph(part);
@@ -815,11 +824,13 @@ namespace CRUISE.Resources {
                         points.Add(new Point(c.Scale[0] * p.X + c.Scale[2] * p.Y + c.X, c.Scale[1] * p.X + c.Scale[3] * p.Y + c.Y));
                     }
                     flags.AddRange(part.Flags);
+                    groups.AddRange(part.ContourGroups ?? new int[] { part.ContourEndpoints.Length });
                 }
                 if (ends.Count > 0) {
                     g.Points = points.ToArray();
                     g.Flags = flags.ToArray();
                     g.ContourEndpoints = ends.ToArray();
+                    g.ContourGroups = groups.ToArray();
                 }
             }
 
@@ -939,6 +950,10 @@ namespace CRUISE.Resources {
         public ushort Width;
         public ushort Height;
         public List<GlyphComponent> Components;
+        /// <summary>
+        /// For a compound glyph, how many of its contours each component gave, in order.
+        /// </summary>
+        public int[] ContourGroups;
     }
 
     /// <summary>
