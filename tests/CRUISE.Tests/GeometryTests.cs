@@ -138,6 +138,11 @@ namespace CRUISE.Tests
             List<Point> triangles = new Triangulator().Triangulate(new List<List<Point>> { outer, hole });
             Assert.Equal(0, triangles.Count % 3);
             Assert.Equal(84, Area(triangles), 3);
+
+            // An H: the reflex corners at the bar lie on the sides of the first ears' triangles.
+            List<Point> h = new List<Point> { new Point(11, 0), new Point(9, 0), new Point(9, 7), new Point(3, 7), new Point(3, 0), new Point(1, 0),
+                new Point(1, 15), new Point(3, 15), new Point(3, 9), new Point(9, 9), new Point(9, 15), new Point(11, 15) };
+            Assert.Equal(72, Area(new Triangulator().Triangulate(new List<List<Point>> { h })), 3);
         }
 
         [Fact]

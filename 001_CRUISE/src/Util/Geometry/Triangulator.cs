@@ -275,10 +275,31 @@ namespace CRUISE.Util.Geometry
 			//Check if the triangle overlaps with any of the values.
 			foreach (Point v in test)
 			{
-				if (Utility.PointInPoly2d(triangle, v, false))
+				if (Utility.PointInPoly2d(triangle, v, false) || IsOnSide(triangle, v))
 					return false;
 			}
 			return true;
+		}
+
+		/// <summary>
+		/// Whether v lies on a side of the triangle without being one of its corners. The
+		/// crossing test above counts such a point as inside on some sides only, and a reflex
+		/// point on a straight run of the outline, as in an H, must block the ear too.
+		/// </summary>
+		private static bool IsOnSide(List<Point> triangle, Point v)
+		{
+			if (triangle.Contains(v))
+				return false;
+			for (int i = 0; i < 3; i++)
+			{
+				Point a = triangle[i];
+				Point b = triangle[(i + 1) % 3];
+				if ((b.X - a.X) * (v.Y - a.Y) == (b.Y - a.Y) * (v.X - a.X)
+					&& Math.Min(a.X, b.X) <= v.X && v.X <= Math.Max(a.X, b.X)
+					&& Math.Min(a.Y, b.Y) <= v.Y && v.Y <= Math.Max(a.Y, b.Y))
+					return true;
+			}
+			return false;
 		}
 
 		/// <summary>
