@@ -143,6 +143,11 @@ namespace CRUISE.Tests
             List<Point> h = new List<Point> { new Point(11, 0), new Point(9, 0), new Point(9, 7), new Point(3, 7), new Point(3, 0), new Point(1, 0),
                 new Point(1, 15), new Point(3, 15), new Point(3, 9), new Point(9, 9), new Point(9, 15), new Point(11, 15) };
             Assert.Equal(72, Area(new Triangulator().Triangulate(new List<List<Point>> { h })), 3);
+            // A T: once the bar is clipped, both reflex corners lie on the top edge of the next
+            // ear's triangle, and their bounds are a line.
+            List<Point> t = new List<Point> { new Point(0, 10), new Point(10, 10), new Point(10, 8), new Point(6, 8),
+                new Point(6, 0), new Point(4, 0), new Point(4, 8), new Point(0, 8) };
+            Assert.Equal(36, Area(new Triangulator().Triangulate(new List<List<Point>> { t })), 3);
         }
 
         [Fact]

@@ -198,7 +198,9 @@ namespace CRUISE.Util.Geometry
         /// </summary>
         public void GetPossibleOverlapPoints(RectangleF aabb, List<Point> result)
         {
-            if (_AABB.IntersectsWith(aabb))
+            // Inclusive, as "meet" says: RectangleF.IntersectsWith misses bounds that only touch,
+            // or that are a line, as when every reflex point lies on one straight edge.
+            if (_AABB.Left <= aabb.Right && aabb.Left <= _AABB.Right && _AABB.Top <= aabb.Bottom && aabb.Top <= _AABB.Bottom)
             {
                 if (_Children.Count == 0)
                 {
