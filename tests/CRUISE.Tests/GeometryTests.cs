@@ -148,6 +148,12 @@ namespace CRUISE.Tests
             List<Point> t = new List<Point> { new Point(0, 10), new Point(10, 10), new Point(10, 8), new Point(6, 8),
                 new Point(6, 0), new Point(4, 0), new Point(4, 8), new Point(0, 8) };
             Assert.Equal(36, Area(new Triangulator().Triangulate(new List<List<Point>> { t })), 3);
+            // Two holes nearest the same reflex corner: the second cut must start from the copy of it
+            // that the first cut left on the second hole's side.
+            List<Point> b = new List<Point> { new Point(0, 0), new Point(10, 0), new Point(10, 9), new Point(8, 10), new Point(10, 11), new Point(10, 20), new Point(0, 20) };
+            List<Point> lower = new List<Point> { new Point(2, 2), new Point(2, 8), new Point(7.5f, 8.5f), new Point(7, 2) };
+            List<Point> upper = new List<Point> { new Point(2, 12), new Point(2, 18), new Point(7, 18), new Point(7.2f, 11.4f) };
+            Assert.Equal(133.15f, Area(new Triangulator().Triangulate(new List<List<Point>> { b, lower, upper })), 3);
         }
 
         [Fact]

@@ -113,7 +113,7 @@ namespace CRUISE.Util.Geometry
                     for (int j = 0; j < Polygon.Count; j++)
                     {
                         float d = Polygon[j].DistanceSquared(child.Polygon[i]);
-                        if (d <= shortest && d > 0)
+                        if (d <= shortest && d > 0 && OpensTowards(j, child.Polygon[i]))
                         {
                             fromcut = j;
                             shortest = d;
@@ -128,6 +128,20 @@ namespace CRUISE.Util.Geometry
                 Polygon.Insert(child.Polygon.Count + fromcut + 1, Polygon[fromcut]);
                 Polygon.Insert(child.Polygon.Count + fromcut + 1, child.Polygon[stcut]);
             }
+        }
+
+        /// <summary>
+        /// Whether the corner at Polygon[j] opens towards p, so that a cut from it to p goes into the polygon's inside.
+        /// Of the two copies of a point that an earlier cut left, only the one on p's side does.
+        /// </summary>
+        private bool OpensTowards(int j, Point p)
+        {
+            Point at = Polygon[j];
+            Point prev = Polygon[(j + Polygon.Count - 1) % Polygon.Count] - at;
+            Point next = Polygon[(j + 1) % Polygon.Count] - at;
+            Point to = p - at;
+            bool afternext = next.Cross(to) > 0, beforeprev = to.Cross(prev) > 0;
+            return next.Cross(prev) > 0 ? afternext && beforeprev : afternext || beforeprev;
         }
 
         public static void BuildParentStack(TriangulatorEdgeTree t, List<TriangulatorEdgeTree> parents)
