@@ -5,6 +5,7 @@ namespace CRUISE.Resources {
     using System;
     using System.Collections.Generic;
     using System.IO;
+    using System.Linq;
     using System.Runtime.InteropServices;
     using System.Text;
     using Tao.OpenGl;
@@ -231,6 +232,11 @@ namespace CRUISE.Resources {
                             }
                             contour.Add(j);
                         }
+                        // The contour is closed, so where it ends and begins with off-curve points
+                        // the midpoint between its last and first points comes first.
+                        if (curve && (contour[0].Value & 1) == 0) {
+                            contour.Insert(0, new KeyValuePair<Point, byte>((contour[0].Key + lastpoint.Key) / 2.0f, (byte)(contour[0].Value | 1)));
+                        }
                     }
 
                     var newcontours = new List<List<Point>>();
@@ -241,7 +247,7 @@ namespace CRUISE.Resources {
                     foreach (var contour in contours) {
                         List<Point> points = new List<Point>();
                         newcontours.Add(points);
-                        KeyValuePair<Point, byte> lastpoint = default(KeyValuePair<Point, byte>);
+                        KeyValuePair<Point, byte> lastpoint = contour.LastOrDefault();
                         for (int i = 0; i < contour.Count; i++) {
                             if ((contour[i].Value & 1) == 1) {
                                 points.Add(contour[i].Key);
@@ -250,7 +256,8 @@ namespace CRUISE.Resources {
                                 // Evaluates the quadratic Bezier B(t) = (1-t)²P0 + 2t(1-t)P1 +
                                 // t²P2 from the previous on-curve point, through the control
                                 // point, to the next point. The last control point of a contour
-                                // wraps around to the contour's first point.
+                                // wraps around to the contour's first point, and a first control
+                                // point starts from the contour's last point.
                                 var P0 = lastpoint.Key;
                                 var P1 = contour[i].Key;
                                 Point P2;
