@@ -154,6 +154,16 @@ namespace CRUISE.Tests
             List<Point> lower = new List<Point> { new Point(2, 2), new Point(2, 8), new Point(7.5f, 8.5f), new Point(7, 2) };
             List<Point> upper = new List<Point> { new Point(2, 12), new Point(2, 18), new Point(7, 18), new Point(7.2f, 11.4f) };
             Assert.Equal(133.15f, Area(new Triangulator().Triangulate(new List<List<Point>> { b, lower, upper })), 3);
+            // Four squares, each inside the last and listed outermost first: outline, hole, island
+            // and the island's hole, 400 - 324 + 256 - 196.
+            List<List<Point>> nested = new List<List<Point>>();
+            for (int k = 0; k < 4; k++)
+            {
+                nested.Add(new List<Point> { new Point(k, k), new Point(20 - k, k), new Point(20 - k, 20 - k), new Point(k, 20 - k) });
+                if (k % 2 == 1)
+                    nested[k].Reverse();
+            }
+            Assert.Equal(136, Area(new Triangulator().Triangulate(nested)), 3);
         }
 
         [Fact]

@@ -162,7 +162,7 @@ namespace CRUISE.Util.Geometry
         {
             if (x == y)
                 return 0;
-            if (x.Children.Contains(y))
+            if (y.Parents.Contains(x))
                 return -1;
             return 1;
         }
