@@ -22,6 +22,11 @@ namespace CRUISE.Tests
             Assert.Equal("Tahoma-12.png", ini.Data["FONT"]["Texture"]);
             Assert.Equal("12", ini.Data["FONT"]["Size"]);
             Assert.Equal("1:1:8:12", Assert.Single(ini.Data["FONTDATA"]).Value);
+
+            ini = new IniFile();
+            ini.Load(Reader("Top=1\n[S]\nUrl=a?b=c\n"));
+            Assert.Equal("1", ini.Data[""]["Top"]);
+            Assert.Equal("a?b=c", ini.Data["S"]["Url"]);
         }
 
         [Fact]

@@ -27,8 +27,7 @@ namespace CRUISE.IO
 
         public void Load(StreamReader reader)
         {
-            // Keys before any section header go under the empty section, which is never created,
-            // so they throw.
+            // Keys before any section header go under the empty section.
             string section = "";
             string line;
             while((line = reader.ReadLine()) != null)
@@ -46,8 +45,10 @@ namespace CRUISE.IO
                     _Data[section] = new Dictionary<string, string>();
                     continue;
                 }
-                // A line with no '=' throws; a value containing '=' is cut at the second one.
-                string[] split = line.Split('=');
+                // A line with no '=' throws; the value is all that follows the first one.
+                string[] split = line.Split(new char[] { '=' }, 2);
+                if (!_Data.ContainsKey(section))
+                    _Data[section] = new Dictionary<string, string>();
                 _Data[section][split[0]] = split[1];//Automaticly overwrites duplicate linesd
             }
             reader.Close();
