@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Reflection;
+using System.Text;
 using System.Threading.Tasks;
+using System.Xml;
 using CRUISE.IO;
 using CRUISE.Rendering.Entities;
 using CRUISE.Resources;
@@ -136,6 +138,29 @@ namespace CRUISE.Tests
             Assert.Equal(new[] { "info.xml", "none.xml:null", "parts/info.xml:info.xml", "again" }, calls);
             AssertDescription(found);
             AssertDescription(Within(() => _System.LocalGetFileInfo("info.xml")));
+
+            // Self-closing elements end where they start; input without a File element throws.
+            FileInfo brief = Within(() => Parse("<File Name=\"b\" Type=\"t\" CurrentVersion=\"2\"><Version Number=\"1\" Size=\"1\"/>" +
+                "<MetaData Name=\"m\"/><Permission Name=\"p\"/><Version Number=\"2\" Size=\"2\"><MetaData Name=\"n\"/></Version></File>"));
+            Assert.Equal(2, brief.Versions.Length);
+            Assert.Equal("n", Assert.Single(brief.CurrentVersion.MetaData).Name);
+            Assert.Equal("m", Assert.Single(brief.MetaData).Name);
+            Assert.Equal("p", Assert.Single(brief.Permissions).Name);
+            Assert.Empty(Within(() => Parse("<File Name=\"c\" Type=\"t\" CurrentVersion=\"1\"><Version Number=\"1\" Size=\"1\"/></File>")).CurrentVersion.Permissions);
+            Assert.Empty(Within(() => Parse("<File Name=\"e\" Type=\"t\" CurrentVersion=\"1\"/>")).Versions);
+            Within(() => Assert.ThrowsAny<Exception>(() => Parse("<Other/>")));
+            XmlTextReader reader = new XmlTextReader(new StringReader("<a><Permission Name=\"p\"/><b/></a>"));
+            reader.Read();
+            reader.Read();
+            Within(() => { new Permission(reader).Parse(reader); return 0; });
+            Assert.Equal("Permission", reader.Name);
+        }
+
+        private static FileInfo Parse(string text)
+        {
+            FileInfo nfo = new FileInfo();
+            nfo.Parse(new MemoryStream(Encoding.UTF8.GetBytes(text)));
+            return nfo;
         }
 
         private class TextEntity : Entity

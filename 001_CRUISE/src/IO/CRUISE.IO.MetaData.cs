@@ -26,13 +26,16 @@ namespace CRUISE.IO
             Parse(r);
         }
         /// <summary>
-        /// Attributes come from the current element. The reader then advances until end of input or
-        /// the next node with that element's name, normally its end tag.
+        /// Attributes come from the current element. Unless the element is self-closing, the reader
+        /// then advances until end of input or the next node with that element's name, normally
+        /// its end tag.
         /// </summary>
         public void Parse(XmlTextReader r)
         {
             string name = r.Name;
             InternalParseAttributes(r);
+            if (r.IsEmptyElement)
+                return;
             do
             {
                 r.Read();

@@ -24,6 +24,8 @@ namespace CRUISE.IO
         public new void Parse(XmlTextReader r)
         {
             InternalParseAttributes(r);
+            if (r.IsEmptyElement)
+                return;
             do
             {
                 r.Read();

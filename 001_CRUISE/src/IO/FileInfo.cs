@@ -73,7 +73,7 @@ namespace CRUISE.IO
             XmlTextReader reader = new XmlTextReader(str);
             reader.XmlResolver = null;
             reader.Read();
-            while (reader.Name != "File")
+            while (!reader.EOF && reader.Name != "File")
                 reader.Read();
 
             InternalParseAttributes(reader);
@@ -82,7 +82,7 @@ namespace CRUISE.IO
             {
                 reader.Read(); //First read will read the file element
                 InternalParse(reader);
-            }while (reader.Name != "File");
+            }while (!reader.EOF && reader.Name != "File");
 
             reader.Close();
         }

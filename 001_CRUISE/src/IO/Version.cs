@@ -68,8 +68,11 @@ namespace CRUISE.IO
 		public void Parse(XmlTextReader r)
 		{
 			this.InternalParseAttributes(r);
-			// Reads nodes until a node named "version" appears, in any case, which is normally the
-			// end tag. Input that ends first gives an empty name and loops forever.
+			// A self-closing element has no end tag. Otherwise reads nodes until a node named
+			// "version" appears, in any case, which is normally the end tag; the reader throws on
+			// input that ends first.
+			if(r.IsEmptyElement)
+				return;
 			do
 			{
 				r.Read();
