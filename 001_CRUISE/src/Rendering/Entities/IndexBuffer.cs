@@ -40,7 +40,7 @@ namespace CRUISE.Rendering.Entities {
             Gl.glGenBuffers(1, out _BufferID);
         }
 
-        public int Count {
+        public virtual int Count {
             get { return _Indices.Count; }
         }
 
@@ -122,7 +122,7 @@ namespace CRUISE.Rendering.Entities {
         /// The arguments are positions, not index values. Removing from the last argument backwards
         /// keeps earlier positions valid only if the arguments are given in ascending order.
         /// </summary>
-        public void Remove(params ushort[] index) {
+        public virtual void Remove(params ushort[] index) {
             for (int i = index.Length - 1; i >= 0; i--) {
                 _Indices.RemoveAt(index[i]);
             }
@@ -142,19 +142,22 @@ namespace CRUISE.Rendering.Entities {
             }
         }
 
-        public void Clear() {
+        public virtual void Clear() {
             _Indices.Clear();
             _Changed = true;
         }
     }
     /// <summary>
-    /// 32-bit variant that keeps its own list; the base class's 16-bit list stays empty, so Count
-    /// in the base returns 0.
+    /// 32-bit variant that keeps its own list; the base class's 16-bit list stays empty.
     /// </summary>
     public class IndexBuffer32 : IndexBuffer {
         private List<uint> _Indices = new List<uint>();
 
         public IndexBuffer32(DrawMode drawmode) : base(drawmode) {}
+
+        public override int Count {
+            get { return _Indices.Count; }
+        }
 
         public override void Add(params uint[] index) {
             _Indices.AddRange(index);
@@ -195,6 +198,18 @@ namespace CRUISE.Rendering.Entities {
             uint[] data = _Indices.ToArray();
             Gl.glBufferData(Gl.GL_ELEMENT_ARRAY_BUFFER, (IntPtr)(4 * _Indices.Count), data, Gl.GL_STATIC_DRAW);
             _Changed = false;
+        }
+
+        public override void Remove(params ushort[] index) {
+            for (int i = index.Length - 1; i >= 0; i--) {
+                _Indices.RemoveAt(index[i]);
+            }
+            _Changed = true;
+        }
+
+        public override void Clear() {
+            _Indices.Clear();
+            _Changed = true;
         }
 
         #region Save/Load

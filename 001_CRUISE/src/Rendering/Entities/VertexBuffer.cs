@@ -6,8 +6,7 @@ namespace CRUISE.Rendering.Entities
 {
     /// <summary>
     /// Values are the raw OpenGL primitive constants, so a member can be cast to int and passed
-    /// straight to glDrawArrays. Line holds GL_LINE, which is a polygon-mode value, not a primitive
-    /// type.
+    /// straight to glDrawArrays. Line is the closed line loop through every vertex.
     /// </summary>
     public enum DrawMode
     {
@@ -19,7 +18,7 @@ namespace CRUISE.Rendering.Entities
         Polygon = Tao.OpenGl.Gl.GL_POLYGON,
         Lines = Tao.OpenGl.Gl.GL_LINES,
         LineStrip = Tao.OpenGl.Gl.GL_LINE_STRIP,
-        Line = Tao.OpenGl.Gl.GL_LINE
+        Line = Tao.OpenGl.Gl.GL_LINE_LOOP
     }
 
     /// <summary>
@@ -245,8 +244,8 @@ namespace CRUISE.Rendering.Entities
 
         /// <summary>
         /// Turns filled primitives into line pairs for a wireframe view. A triangle list of 6
-        /// vertices gives 12 entries (3 edges of 2 per triangle). Quads and other modes fall
-        /// through and return an empty array. Polygon needs at least one vertex, and the fan and
+        /// vertices gives 12 entries (3 edges of 2 per triangle), a quad list 8 per quad. Points
+        /// and lines come back as they are. Polygon needs at least one vertex, and the fan and
         /// strip need at least two.
         /// </summary>
         public static T[] GenerateDebugVertices<T>(T[] input, DrawMode drawmode)
@@ -314,7 +313,19 @@ namespace CRUISE.Rendering.Entities
                         vert2 = input[i];
                     }
                     break;
-
+                case DrawMode.Quads:
+                    for (int i = 0; i < input.Length; i += 4)
+                    {
+                        for (int j = 0; j < 4; j++)
+                        {
+                            result.Add(input[i + j]);
+                            result.Add(input[i + (j + 1) % 4]);
+                        }
+                    }
+                    break;
+                default:
+                    result.AddRange(input);
+                    break;
             }
             return result.ToArray();
         }
