@@ -61,11 +61,10 @@ namespace CRUISE.Rendering
         /// </summary>
         public void UnBind(int slot)
         {
-            // Both UnBind and Bind select the client-side active texture unit, while glBindTexture
-            // acts on the server-side active unit, so the slot does not change which unit receives
-            // the binding.
-            Gl.glClientActiveTexture(Gl.GL_TEXTURE0 + slot);
+            // Unit 0 is made active again afterwards, as the rest of the engine expects.
+            Gl.glActiveTexture(Gl.GL_TEXTURE0 + slot);
             Gl.glBindTexture(Gl.GL_TEXTURE_2D, 0);
+            Gl.glActiveTexture(Gl.GL_TEXTURE0);
         }
 
         /// <summary>
@@ -74,7 +73,7 @@ namespace CRUISE.Rendering
         /// <param name="slot"></param>
         public void Bind(int slot)
         {
-            Gl.glClientActiveTexture(Gl.GL_TEXTURE0 + slot);
+            Gl.glActiveTexture(Gl.GL_TEXTURE0 + slot);
             Gl.glBindTexture(Gl.GL_TEXTURE_2D, _TextureID);
         }
 
