@@ -106,16 +106,16 @@ public static extern unsafe void vgAppendPathData(IntPtr dstPath, Int32 numSegme
 public static extern void vgModifyPathCoords(IntPtr dstPath, Int32 startIndex, Int32 numSegments, [In] [Out] Byte[] pathData);
 [DllImport(DllName, EntryPoint="vgTransformPath")]
 public static extern void vgTransformPath(IntPtr dstPath, IntPtr srcPath);
-[DllImport(DllName, EntryPoint="interpolatePath")]
-public static extern Boolean interpolatePath(IntPtr dstPath, IntPtr startPath, IntPtr endPath, Single amount);
-[DllImport(DllName, EntryPoint="IntPtrLength")]
-public static extern Single IntPtrLength(IntPtr path, Int32 startSegment, Int32 numSegments);
+[DllImport(DllName, EntryPoint="vgInterpolatePath")]
+public static extern Boolean vgInterpolatePath(IntPtr dstPath, IntPtr startPath, IntPtr endPath, Single amount);
+[DllImport(DllName, EntryPoint="vgPathLength")]
+public static extern Single vgPathLength(IntPtr path, Int32 startSegment, Int32 numSegments);
 [DllImport(DllName, EntryPoint="vgPointAlongPath")]
 public static extern void vgPointAlongPath(IntPtr path, Int32 startSegment, Int32 numSegments, Single distance, Single[] x, Single[] y, Single[] tangentX, Single[] tangentY);
-[DllImport(DllName, EntryPoint="IntPtrBounds")]
-public static extern void IntPtrBounds(IntPtr path, Single[] minX, Single[] minY, Single[] width, Single[] height);
-[DllImport(DllName, EntryPoint="IntPtrTransformedBounds")]
-public static extern void IntPtrTransformedBounds(IntPtr path, Single[] minX, Single[] minY, Single[] width, Single[] height);
+[DllImport(DllName, EntryPoint="vgPathBounds")]
+public static extern void vgPathBounds(IntPtr path, Single[] minX, Single[] minY, Single[] width, Single[] height);
+[DllImport(DllName, EntryPoint="vgPathTransformedBounds")]
+public static extern void vgPathTransformedBounds(IntPtr path, Single[] minX, Single[] minY, Single[] width, Single[] height);
 [DllImport(DllName, EntryPoint="vgDrawPath")]
 public static extern void vgDrawPath(IntPtr path, UInt32 paintModes);
 [DllImport(DllName, EntryPoint="vgCreatePaint")]
@@ -134,16 +134,16 @@ public static extern IntPtr vgGetPaint(VGPaintMode paintMode);
 public static extern void vgSetColor(IntPtr paint, UInt32 rgba);
 [DllImport(DllName, EntryPoint="vgGetColor")]
 public static extern UInt32 vgGetColor(IntPtr paint);
-[DllImport(DllName, EntryPoint="IntPtrPattern")]
-public static extern void IntPtrPattern(IntPtr paint, IntPtr pattern);
+[DllImport(DllName, EntryPoint="vgPaintPattern")]
+public static extern void vgPaintPattern(IntPtr paint, IntPtr pattern);
 [DllImport(DllName, EntryPoint="vgCreateImage")]
 public static extern IntPtr vgCreateImage(VGImageFormat format, Int32 width, Int32 height, UInt32 allowedQuality);
 [DllImport(DllName, EntryPoint="vgDestroyImage")]
 public static extern void vgDestroyImage(IntPtr image);
 [DllImport(DllName, EntryPoint="vgClearImage")]
 public static extern void vgClearImage(IntPtr image, Int32 x, Int32 y, Int32 width, Int32 height);
-[DllImport(DllName, EntryPoint="IntPtrSubData")]
-public static extern unsafe void IntPtrSubData(IntPtr image, Byte[] data, Int32 dataStride, VGImageFormat dataFormat, Int32 x, Int32 y, Int32 width, Int32 height);
+[DllImport(DllName, EntryPoint="vgImageSubData")]
+public static extern unsafe void vgImageSubData(IntPtr image, Byte[] data, Int32 dataStride, VGImageFormat dataFormat, Int32 x, Int32 y, Int32 width, Int32 height);
 [DllImport(DllName, EntryPoint="vgGetImageSubData")]
 public static extern unsafe void vgGetImageSubData(IntPtr image, Byte[] data, Int32 dataStride, VGImageFormat dataFormat, Int32 x, Int32 y, Int32 width, Int32 height);
 [DllImport(DllName, EntryPoint="vgChildImage")]
@@ -192,8 +192,11 @@ public static extern void vgLookup(IntPtr dst, IntPtr src, [Out] Byte[] redLUT, 
 public static extern void vgLookupSingle(IntPtr dst, IntPtr src, [Out] UInt32[] lookupTable, VGImageChannel sourceChannel, Boolean outputLinear, Boolean outputPremultiplied);
 [DllImport(DllName, EntryPoint="vgHardwareQuery")]
 public static extern VGHardwareQueryResult vgHardwareQuery(VGHardwareQueryType key, Int32 setting);
+/// <summary>
+/// The string is the library's own and must not be freed; read it with Marshal.PtrToStringAnsi.
+/// </summary>
 [DllImport(DllName, EntryPoint="vgGetString")]
-public static extern unsafe String vgGetString(VGStringID name);
+public static extern unsafe IntPtr vgGetString(VGStringID name);
 		#endregion
 		#region VGBlendMode
 		public enum VGBlendMode {
