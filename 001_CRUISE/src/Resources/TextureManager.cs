@@ -156,7 +156,8 @@ namespace CRUISE.Resources
                 System.Runtime.InteropServices.Marshal.Copy(buffer, 0, data, byteSize);
             }
 
-            return count;
+            // Like fread, the result counts whole items of size bytes, and is 0 when size is.
+            return size > 0 ? count / size : 0;
         }
 
         /// <summary>
