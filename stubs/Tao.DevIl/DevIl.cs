@@ -43,21 +43,29 @@ namespace Tao.DevIl
 
     public static class Ilu
     {
+        public const int ILU_VERSION = 178;
         public const int ILU_VERSION_NUM = Il.IL_VERSION_NUM;
 
         [DllImport("libILU.so.1", CallingConvention = CallingConvention.Cdecl)]
         public static extern void iluInit();
+
+        [DllImport("libILU.so.1", CallingConvention = CallingConvention.Cdecl)]
+        public static extern int iluGetInteger(int mode);
     }
 
     public static class Ilut
     {
         private const string Library = "libILUT.so.1";
 
+        public const int ILUT_VERSION = 178;
         public const int ILUT_VERSION_NUM = Il.IL_VERSION_NUM;
         public const int ILUT_OPENGL = 0;
 
         [DllImport(Library, CallingConvention = CallingConvention.Cdecl)]
         public static extern void ilutInit();
+
+        [DllImport(Library, CallingConvention = CallingConvention.Cdecl)]
+        public static extern int ilutGetInteger(int mode);
 
         [DllImport(Library, CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.U1)]

@@ -46,13 +46,13 @@ namespace CRUISE.Resources
         {
             // A version mismatch only prints a warning; initialization continues regardless.
             if (Il.ilGetInteger(Il.IL_VERSION_NUM) < Il.IL_VERSION ||
-                Il.ilGetInteger(Il.IL_VERSION_NUM) < Il.IL_VERSION ||
-                Il.ilGetInteger(Il.IL_VERSION_NUM) < Il.IL_VERSION)
+                Ilu.iluGetInteger(Ilu.ILU_VERSION_NUM) < Ilu.ILU_VERSION ||
+                Ilut.ilutGetInteger(Ilut.ILUT_VERSION_NUM) < Ilut.ILUT_VERSION)
             {
                 System.Console.WriteLine("*** Your DevIL native libraries are older than what Tao.DevIl supports, get the latest DevIL native libraries. ***");
                 System.Console.WriteLine("Your DevIL native IL version: {0}.  Tao.DevIl's IL version: {1}.", Il.ilGetInteger(Il.IL_VERSION_NUM), Il.IL_VERSION);
-                System.Console.WriteLine("Your DevIL native ILU version: {0}.  Tao.DevIl's ILU version: {1}.", Il.ilGetInteger(Il.IL_VERSION_NUM), Ilu.ILU_VERSION_NUM);
-                System.Console.WriteLine("Your DevIL native ILUT version: {0}.  Tao.DevIl's ILUT version: {1}.", Il.ilGetInteger(Il.IL_VERSION_NUM), Ilut.ILUT_VERSION_NUM);
+                System.Console.WriteLine("Your DevIL native ILU version: {0}.  Tao.DevIl's ILU version: {1}.", Ilu.iluGetInteger(Ilu.ILU_VERSION_NUM), Ilu.ILU_VERSION);
+                System.Console.WriteLine("Your DevIL native ILUT version: {0}.  Tao.DevIl's ILUT version: {1}.", Ilut.ilutGetInteger(Ilut.ILUT_VERSION_NUM), Ilut.ILUT_VERSION);
             }
 
             // DevIL's three libraries must be initialized before ilutRenderer selects OpenGL.
