@@ -321,7 +321,7 @@ namespace CRUISE.Resources {
             }
 
             private void SaveEdges(List<List<Point>> edges) {
-                var f = new System.IO.StreamWriter("C:\\font.txt");
+                var f = new System.IO.StreamWriter(Path.Combine(Path.GetTempPath(), "font.txt"));
                 f.WriteLine(edges.Count);
                 for (int counter = 0; counter < edges.Count; counter++) {
                     f.WriteLine(edges[counter].Count);
@@ -417,12 +417,17 @@ namespace CRUISE.Resources {
 
         /// <summary>
         /// Reads only the advance from each long metric pair and discards the second field. The
-        /// count comes from hhea, not vhea, and is capped by the glyph count.
+        /// count is vhea's, read into its NumOfLongHorMetrics; every glyph after them keeps the
+        /// last advance, as in hmtx.
         /// </summary>
         private void LoadVmtx() {
-            for (int i = 0; i < hhea.NumOfLongHorMetrics && i < Glyphs.Length; i++) {
-                Glyphs[i].Height = reverse(r.ReadUInt16());
-                r.ReadUInt16();
+            ushort height = 0;
+            for (int i = 0; i < Glyphs.Length; i++) {
+                if (i < vhea.NumOfLongHorMetrics) {
+                    height = reverse(r.ReadUInt16());
+                    r.ReadUInt16();
+                }
+                Glyphs[i].Height = height;
             }
         }
 
