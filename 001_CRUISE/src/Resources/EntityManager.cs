@@ -28,9 +28,16 @@ namespace CRUISE.Resources
             FileSystem fs = FileSystem.FindFile(filename);
             string FileExtension = Path.GetExtension(filename);
             Stream io = fs.Open(filename, FileMode.Open);
-            // An extension with no loader throws, and then the stream is not closed.
-            Entity entity = _Loaders[FileExtension].Load(io);
-            io.Close();
+            // An extension with no loader throws, and the stream is closed all the same.
+            Entity entity;
+            try
+            {
+                entity = _Loaders[FileExtension].Load(io);
+            }
+            finally
+            {
+                io.Close();
+            }
             return entity;
         }
     }
