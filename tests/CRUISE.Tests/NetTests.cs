@@ -202,6 +202,7 @@ namespace CRUISE.Tests
             BinaryWriter writer = new BinaryWriter(stream);
             new Message(new TextPayload("round"), 7, 9).Serialize(writer);
             new Message(new UnregisteredPayload { Text = "u" }, 8).Serialize(writer);
+            new Message(new TextPayload("after"), 6).Serialize(writer);
             writer.Flush();
             BinaryReader reader = new BinaryReader(new MemoryStream(stream.ToArray()));
             Message first = Message.Read(reader);
@@ -211,6 +212,10 @@ namespace CRUISE.Tests
             Message second = Message.Read(reader);
             Assert.Equal(8UL, second.HandlerID);
             Assert.Null(second.Data);
+            // The unknown payload's fields are skipped, so the next message reads whole.
+            Message third = Message.Read(reader);
+            Assert.Equal(6UL, third.HandlerID);
+            Assert.Equal("after", ((TextPayload)third.Data).Text);
         }
     }
 }

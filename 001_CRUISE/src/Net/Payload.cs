@@ -6,8 +6,8 @@ using System.IO;
 namespace CRUISE.Net
 {
     /// <summary>
-    /// Wire form is a 16-bit type ID followed by the subclass's own fields. Every subclass needs a
-    /// public parameterless constructor for Activator.
+    /// Wire form is a 16-bit type ID, the 32-bit length of the subclass's own fields, then those
+    /// fields. Every subclass needs a public parameterless constructor for Activator.
     /// </summary>
     public abstract class Payload
     {
@@ -23,19 +23,25 @@ namespace CRUISE.Net
 
         public void Serialize(BinaryWriter output)
         {
+            MemoryStream fields = new MemoryStream();
+            BinaryWriter writer = new BinaryWriter(fields);
+            _Serialize(writer);
+            writer.Flush();
             output.Write(PayloadTypeID);
-            _Serialize(output);
+            output.Write((int)fields.Length);
+            output.Write(fields.ToArray());
         }
 
         private static Dictionary<UInt16, Type> _PayloadTypes = new Dictionary<UInt16, Type>();
 
         /// <summary>
-        /// Unregistered IDs return null without reading any further, which leaves the reader
-        /// positioned right after the ID.
+        /// Unregistered IDs return null after skipping their fields, which leaves the reader
+        /// positioned right after the payload.
         /// </summary>
         public static Payload Deserialize(BinaryReader input)
         {
             UInt16 pt = input.ReadUInt16();
+            int length = input.ReadInt32();
             if (_PayloadTypes.ContainsKey(pt))
             {
                 Payload o = (Payload)Activator.CreateInstance(_PayloadTypes[pt]);
@@ -45,7 +51,10 @@ namespace CRUISE.Net
                 return o;
             }
             else
+            {
+                input.ReadBytes(length);
                 return null;
+            }
         }
 
         /// <summary>
