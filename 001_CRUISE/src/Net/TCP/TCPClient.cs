@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Sockets;
+using System.Threading;
 
 namespace CRUISE.Net.TCP
 {
@@ -71,7 +72,10 @@ namespace CRUISE.Net.TCP
 
         private void BeginRead()
         {
-            _Socket.ReceiveAsync(args);
+            // A receive that completes at once raises no Completed event, so it is handled on the
+            // thread pool as a later completion would be.
+            if (!_Socket.ReceiveAsync(args))
+                ThreadPool.QueueUserWorkItem(state => Receive_Completed(_Socket, args));
         }
 
         #region IClient Members
