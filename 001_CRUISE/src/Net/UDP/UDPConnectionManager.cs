@@ -6,6 +6,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Diagnostics;
+using System.Threading;
 
 namespace CRUISE.Net.UDP
 {
@@ -57,7 +58,10 @@ namespace CRUISE.Net.UDP
             // Reset before each receive so the sender address filled in by the previous datagram
             // is not reused.
             _Event.RemoteEndPoint = new IPEndPoint(IPAddress.Any, 0);
-            _Incoming.ReceiveFromAsync(_Event);
+            // A receive that completes at once raises no Completed event, so it is handled on the
+            // thread pool as a later completion would be.
+            if (!_Incoming.ReceiveFromAsync(_Event))
+                ThreadPool.QueueUserWorkItem(state => _Event_Completed(_Incoming, _Event));
         }
 
         void _Event_Completed(object sender, SocketAsyncEventArgs e)
@@ -117,8 +121,11 @@ namespace CRUISE.Net.UDP
             }
             else
             {
-                // After a socket error, receiving is not restarted.
+                // A reset only tells that an earlier datagram found no listener, so receiving goes
+                // on; after any other socket error it is not restarted.
                 Console.WriteLine("Socket Error {0}", e.SocketError);
+                if (e.SocketError == SocketError.ConnectionReset)
+                    BeginReceive();
             }
         }
 
