@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using CRUISE.Input;
 using CRUISE.Math3D;
@@ -210,6 +212,33 @@ namespace CRUISE.Tests
             Assert.True(Field<bool>("Finished"));
             Assert.Contains(" Zed            4321", Field<Text>("HighScores").Value);
             Assert.Equal("Slimes : Wave 10 : Score : 4321", _Fixture.Engine.Window.Caption);
+
+            // With the server unreachable the table shows its title only and the run's end keeps
+            // its score. Mono keeps the proxy it first read, so the proxy itself is swapped.
+            TcpListener closed = new TcpListener(IPAddress.Loopback, 0);
+            closed.Start();
+            IWebProxy proxy = WebRequest.DefaultWebProxy;
+            WebRequest.DefaultWebProxy = new WebProxy("127.0.0.1", ((IPEndPoint)closed.LocalEndpoint).Port);
+            closed.Stop();
+            try
+            {
+                StartGame();
+                ShowTable();
+                Assert.Equal("Slimes High Scores" + System.Environment.NewLine, Field<Text>("HighScores").Value);
+                StartGame();
+                SetField("_Wave", 10);
+                Game.Score = 99;
+                _Game.HandleInput(_Fixture.Engine.Input);
+                Assert.True(Field<bool>("Finished"));
+                Assert.Equal("99", Field<Text>("ScoreDisplay").Value);
+            }
+            finally
+            {
+                // Other tests read the table as the server lists it.
+                WebRequest.DefaultWebProxy = proxy;
+                StartGame();
+                ShowTable();
+            }
         }
 
         [Fact]

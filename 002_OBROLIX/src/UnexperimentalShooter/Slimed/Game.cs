@@ -156,7 +156,15 @@ namespace OBROLIX.UnexperimentalShooter.Slimed
         private void ShowHighScores()
         {
             System.Net.WebClient webclient = new System.Net.WebClient();
-            string scores = webclient.DownloadString(string.Format("http://scores.example/getscores.py?software={0}", HighScoreName));
+            string scores = "";
+            try
+            {
+                scores = webclient.DownloadString(string.Format("http://scores.example/getscores.py?software={0}", HighScoreName));
+            }
+            catch (System.Net.WebException)
+            {
+                // Without the server the table shows only its title, and the game goes on.
+            }
             StringReader reader = new StringReader(scores);
             StringWriter writer = new StringWriter();
             writer.WriteLine("Slimes High Scores");
@@ -219,7 +227,15 @@ namespace OBROLIX.UnexperimentalShooter.Slimed
                         System.Net.WebClient webclient = new System.Net.WebClient();
                         if (Username.Length > 0)
                         {
-                            webclient.DownloadString(string.Format("http://scores.example/addscore.py?software={0}&user={1}&score={2}", HighScoreName, Uri.EscapeDataString(Username), Score));
+                            try
+                            {
+                                webclient.DownloadString(string.Format("http://scores.example/addscore.py?software={0}&user={1}&score={2}", HighScoreName, Uri.EscapeDataString(Username), Score));
+                            }
+                            catch (System.Net.WebException)
+                            {
+                                // A score the server did not take is left off the table; the run's
+                                // score stays on screen.
+                            }
                         }
                         ShowHighScores();
                         Finished = true;
