@@ -435,8 +435,9 @@ namespace OBROLIX.UnexperimentalShooter.Slimed
             SolidVertex sv = this[newbullet._Index];
             sv._Location = newbullet.Position;
             this[newbullet._Index] = sv;
-            // A reused bullet's old endpoints were dropped from the sweep list when it died, so
-            // they are added again here.
+            // A reused bullet's old endpoints are dropped from the sweep list after it dies, or
+            // here if no frame has ended since, so they are added again only once.
+            axisx.RemoveAll(a => a.Object == newbullet);
             AddToCollision(newbullet);
             return newbullet;
         }
