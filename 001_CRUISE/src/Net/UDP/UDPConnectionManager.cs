@@ -23,7 +23,7 @@ namespace CRUISE.Net.UDP
         ushort _BufferSize = 40960;
         short _HeaderSize = 12;
 
-        Dictionary<int, UDPClient> _Clients = new Dictionary<int, UDPClient>();
+        Dictionary<EndPoint, UDPClient> _Clients = new Dictionary<EndPoint, UDPClient>();
 
         Dictionary<ulong, long> _RecentPackets = new Dictionary<ulong, long>();
 
@@ -95,18 +95,15 @@ namespace CRUISE.Net.UDP
 
                 EndPoint ep = e.RemoteEndPoint;
                 UDPClient client = null;
-                // Clients are keyed by the endpoint hash, so two endpoints with equal hashes would
-                // share one client.
-                int h = ep.GetHashCode();
-                if (!_Clients.ContainsKey(h))
+                if (!_Clients.ContainsKey(ep))
                 {
                     client = new UDPClient((IPEndPoint)ep, this);
-                    _Clients[h] = client;
+                    _Clients[ep] = client;
                     OnClientConnected(client);
                 }
                 else
                 {
-                    client = _Clients[h];
+                    client = _Clients[ep];
                 }
 
                 // Re-armed before dispatching, so handlers may run while the next receive is
@@ -150,7 +147,7 @@ namespace CRUISE.Net.UDP
             UDPClient newclient = new UDPClient(a, this);
             // Add throws if this endpoint is already known, for example after it has sent a
             // datagram first.
-            _Clients.Add(a.GetHashCode(), newclient);
+            _Clients.Add(a, newclient);
             OnClientConnected(newclient);
             return newclient;
         }
