@@ -6,6 +6,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Diagnostics;
+using System.Threading;
 
 namespace CRUISE.Net.UDP
 {
@@ -22,7 +23,7 @@ namespace CRUISE.Net.UDP
         ushort _BufferSize = 40960;
         short _HeaderSize = 12;
 
-        Dictionary<int, UDPClient> _Clients = new Dictionary<int, UDPClient>();
+        Dictionary<EndPoint, UDPClient> _Clients = new Dictionary<EndPoint, UDPClient>();
 
         Dictionary<ulong, long> _RecentPackets = new Dictionary<ulong, long>();
 
@@ -57,7 +58,10 @@ namespace CRUISE.Net.UDP
             // Reset before each receive so the sender address filled in by the previous datagram
             // is not reused.
             _Event.RemoteEndPoint = new IPEndPoint(IPAddress.Any, 0);
-            _Incoming.ReceiveFromAsync(_Event);
+            // A receive that completes at once raises no Completed event, so it is handled on the
+            // thread pool as a later completion would be.
+            if (!_Incoming.ReceiveFromAsync(_Event))
+                ThreadPool.QueueUserWorkItem(state => _Event_Completed(_Incoming, _Event));
         }
 
         void _Event_Completed(object sender, SocketAsyncEventArgs e)
@@ -91,18 +95,15 @@ namespace CRUISE.Net.UDP
 
                 EndPoint ep = e.RemoteEndPoint;
                 UDPClient client = null;
-                // Clients are keyed by the endpoint hash, so two endpoints with equal hashes would
-                // share one client.
-                int h = ep.GetHashCode();
-                if (!_Clients.ContainsKey(h))
+                if (!_Clients.ContainsKey(ep))
                 {
                     client = new UDPClient((IPEndPoint)ep, this);
-                    _Clients[h] = client;
+                    _Clients[ep] = client;
                     OnClientConnected(client);
                 }
                 else
                 {
-                    client = _Clients[h];
+                    client = _Clients[ep];
                 }
 
                 // Re-armed before dispatching, so handlers may run while the next receive is
@@ -117,8 +118,11 @@ namespace CRUISE.Net.UDP
             }
             else
             {
-                // After a socket error, receiving is not restarted.
+                // A reset only tells that an earlier datagram found no listener, so receiving goes
+                // on; after any other socket error it is not restarted.
                 Console.WriteLine("Socket Error {0}", e.SocketError);
+                if (e.SocketError == SocketError.ConnectionReset)
+                    BeginReceive();
             }
         }
 
@@ -143,7 +147,7 @@ namespace CRUISE.Net.UDP
             UDPClient newclient = new UDPClient(a, this);
             // Add throws if this endpoint is already known, for example after it has sent a
             // datagram first.
-            _Clients.Add(a.GetHashCode(), newclient);
+            _Clients.Add(a, newclient);
             OnClientConnected(newclient);
             return newclient;
         }
