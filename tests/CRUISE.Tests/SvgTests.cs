@@ -113,7 +113,11 @@ namespace CRUISE.Tests
         public void DocumentDrawsItsGroupedRectAndPathFilled()
         {
             Draw("<g><rect x='10' y='10' width='30' height='20' fill='#ff0000'/>"
-                + "<path d='M 60 10 L 90 10 L 75 40 z' fill='#0000ff'/></g>");
+                + "<path d='M 60 10 L 90 10 L 75 40 z' fill='#0000ff'/></g>"
+                + "<path d='M 150 10 l 30\n0\t0\n20 -30 0 z' fill='#ff00ff'/>"
+                + "<path d='M200 10l30 0-15 30z' fill='#ffff00'/>"
+                + "<path d='M250 10h300e-1l-15 30z' fill='#00ffff'/>"
+                + "<path d='M290 10l20 0 0 20-20.5.5z' fill='#ffffff'/>");
             Assert.Equal("#ff0000", Pixel(11, 11));
             Assert.Equal("#ff0000", Pixel(38, 28));
             Assert.Equal("#0000ff", Pixel(75, 20));
@@ -123,6 +127,12 @@ namespace CRUISE.Tests
             Assert.Equal("#000000", Pixel(50, 20));
             Assert.Equal("#000000", Pixel(65, 30));
             Assert.Equal("#000000", Pixel(75, 42));
+            // Numbers split by newlines and tabs, by a minus, or by a second point, and with an
+            // exponent.
+            Assert.Equal("#ff00ff", Pixel(165, 20));
+            Assert.Equal("#ffff00", Pixel(215, 20));
+            Assert.Equal("#00ffff", Pixel(265, 20));
+            Assert.Equal("#ffffff", Pixel(300, 20));
         }
 
         [Fact]

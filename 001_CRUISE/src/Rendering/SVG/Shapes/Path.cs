@@ -194,9 +194,9 @@ namespace CRUISE.Rendering.SVG.Shapes
               if (IsLetter(c)) NewOp(c);
               break;
             case 1:
-              // Spaces and commas end a number; other separators such as tabs or newlines do not,
-              // so digits on both sides run together.
-              if (c == ' ' || c == ',')
+              // Blanks and commas end a number, and so do a minus, except after an exponent's e,
+              // and a second point, as these start the next number: "10-5", "0.5.5".
+              if (char.IsWhiteSpace(c) || c == ',' || (c == '-' && !buffer.EndsWith("e")) || (c == '.' && buffer.Contains(".")))
               {
                 if (buffer.Length > 0)
                 {
@@ -204,9 +204,9 @@ namespace CRUISE.Rendering.SVG.Shapes
                   buffer = "";
                 }
               }
-              if (IsLetter(c)) NewOp(c);
-              // A minus is only accepted as part of a number, not as a separator, so "10-5"
-              // buffers as one token and fails to parse.
+              // An e right after a number's digits is its exponent, as in "1e-5".
+              if ((c == 'e' || c == 'E') && buffer.Length > 0) buffer += 'e';
+              else if (IsLetter(c)) NewOp(c);
               if (IsDigit(c)) buffer += c;
               break;
           }
@@ -228,8 +228,8 @@ namespace CRUISE.Rendering.SVG.Shapes
       }
       private bool IsLetter(char c)
       {
-        // Every letter starts a command, including "e", so exponent notation splits a number into
-        // a new command.
+        // Every letter is a command; Parse first keeps an "e" right after a number's digits as its
+        // exponent.
         if ('a' <= c && c <= 'z') return true;
         if ('A' <= c && c <= 'Z') return true;
         return false;
