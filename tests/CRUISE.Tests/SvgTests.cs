@@ -1,3 +1,5 @@
+using System.Globalization;
+using System.Threading;
 using System.Xml;
 using CRUISE.Rendering.SVG;
 using CRUISE.Rendering.SVG.Containers;
@@ -40,6 +42,19 @@ namespace CRUISE.Tests
             Assert.Equal(35.433f, SVGObject.ToScreenUnits("1cm"), 3);
             Assert.Equal(90f, SVGObject.ToScreenUnits("1in"), 3);
             Assert.Equal(7f, SVGObject.ToScreenUnits("7"), 3);
+
+            // Numbers read with a point whatever the culture's decimal separator.
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(8.858f, SVGObject.ToScreenUnits("2.5mm"), 3);
+                Assert.Equal(1.5f, Load("<rect x='1.5' width='1' height='1'/>").Attribs.GetFloat("x"), 3);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
     }
 

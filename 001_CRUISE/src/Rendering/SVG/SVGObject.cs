@@ -94,9 +94,9 @@ namespace CRUISE.Rendering.SVG
                 value = value.Substring(0, value.Length - 2);
             else
                 mult = 1;
-            // float.Parse follows the current culture and throws on text that is not a number,
-            // such as "5em" or "auto".
-            float result = float.Parse(value);
+            // SVG numbers use a point whatever the culture; float.Parse throws on text that is not
+            // a number, such as "5em" or "auto".
+            float result = float.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
             result *= mult;
             result *= _Scale;
             return result;

@@ -55,9 +55,8 @@ namespace CRUISE.Rendering.SVG.Attribs
 
 		public float GetFloat(string p)
 		{
-			// Uses the current culture, so a value like "1.5" may fail to parse where the decimal
-			// separator is a comma.
-			return float.Parse(this[p]);
+			// SVG numbers use a point whatever the culture's decimal separator.
+			return float.Parse(this[p], System.Globalization.CultureInfo.InvariantCulture);
 		}
 
 		public bool Contains(string attribute)
