@@ -1,4 +1,5 @@
 using System.Globalization;
+using System.Reflection;
 using System.Threading;
 using System.Xml;
 using CRUISE.Rendering.SVG;
@@ -42,6 +43,14 @@ namespace CRUISE.Tests
             Assert.Equal(35.433f, SVGObject.ToScreenUnits("1cm"), 3);
             Assert.Equal(90f, SVGObject.ToScreenUnits("1in"), 3);
             Assert.Equal(7f, SVGObject.ToScreenUnits("7"), 3);
+            Assert.Equal("nonzero", rect.Attribs["fill-rule"]);
+
+            // A style value may hold a colon; a desc keeps its text.
+            SVGObject styled = Load("<rect width='1' height='1' style='fill: url(file:a.svg#g); stroke: #0000ff'/>");
+            Assert.Equal("url(file:a.svg#g)", styled.Attribs["fill"]);
+            Assert.Equal("#0000ff", styled.Attribs["stroke"]);
+            SVGObject desc = Load("<desc>A red square</desc>");
+            Assert.Equal("A red square", desc.GetType().GetField("_Text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(desc));
 
             // Numbers read with a point whatever the culture's decimal separator.
             CultureInfo culture = Thread.CurrentThread.CurrentCulture;
@@ -129,6 +138,7 @@ namespace CRUISE.Tests
         {
             Draw("<g><rect x='10' y='10' width='30' height='20' fill='#ff0000'/>"
                 + "<path d='M 60 10 L 90 10 L 75 40 z' fill='#0000ff'/></g>"
+                + "<rect x='100' y='10' width='30' height='20' fill='#0f0'/>"
                 + "<path d='M 150 10 l 30\n0\t0\n20 -30 0 z' fill='#ff00ff'/>"
                 + "<path d='M200 10l30 0-15 30z' fill='#ffff00'/>"
                 + "<path d='M250 10h300e-1l-15 30z' fill='#00ffff'/>"
@@ -142,6 +152,8 @@ namespace CRUISE.Tests
             Assert.Equal("#000000", Pixel(50, 20));
             Assert.Equal("#000000", Pixel(65, 30));
             Assert.Equal("#000000", Pixel(75, 42));
+            // A three-digit colour.
+            Assert.Equal("#00ff00", Pixel(115, 20));
             // Numbers split by newlines and tabs, by a minus, or by a second point, and with an
             // exponent.
             Assert.Equal("#ff00ff", Pixel(165, 20));

@@ -19,8 +19,10 @@ namespace CRUISE.Rendering.SVG
         /// <returns>true if it parsed successfully</returns>
         public bool GetColor(string color)
         {
-            // Hex form is read as #rrggbb only, using characters 1 to 6; a shorter string such as
-            // #fff throws instead of returning false.
+            // Hex form is read as #rrggbb, using characters 1 to 6; the short form #rgb doubles
+            // each digit first.
+            if (color.Length == 4 && color.StartsWith("#"))
+                color = new string(new char[] { '#', color[1], color[1], color[2], color[2], color[3], color[3] });
             if (color.StartsWith("#"))
                 rgb(byte.Parse(color.Substring(1, 2), System.Globalization.NumberStyles.AllowHexSpecifier), byte.Parse(color.Substring(3, 2), System.Globalization.NumberStyles.AllowHexSpecifier), byte.Parse(color.Substring(5, 2), System.Globalization.NumberStyles.AllowHexSpecifier));
             else

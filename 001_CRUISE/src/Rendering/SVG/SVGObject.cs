@@ -40,12 +40,15 @@ namespace CRUISE.Rendering.SVG
             //Do style last, so width/height can be overridden.
             if (_Attribs.Contains("style") && _Attribs["style"].Length > 0)
             {
-                // Splitting on both ';' and ':' pairs the pieces as name, value; a trailing ';' or
-                // a value containing ':' shifts the pairing. Blanks around names and values are
-                // dropped.
-                string[] styles = _Attribs["style"].Split(new char[] { ';', ':' });
-                for (int i = 0; i + 1 < styles.Length; i += 2)
-                    _Attribs[styles[i].Trim()] = styles[i + 1].Trim();
+                // Each ';' piece is split at its first ':' into a name and a value, so a value may
+                // hold a ':' of its own, and a piece without one is skipped. Blanks around names
+                // and values are dropped.
+                foreach (string style in _Attribs["style"].Split(';'))
+                {
+                    string[] pair = style.Split(new char[] { ':' }, 2);
+                    if (pair.Length == 2)
+                        _Attribs[pair[0].Trim()] = pair[1].Trim();
+                }
             }
         }
 

@@ -26,9 +26,9 @@ namespace CRUISE.Rendering.SVG.Misc
         {
             base.Load(tag);
 
-            // Runs after base.Load, so the common element handling is done before the value is
+            // Runs after base.Load, so the common element handling is done before the text is
             // stored.
-            _Text = tag.Value;
+            _Text = tag.InnerText;
         }
         /// <summary>
         /// The list is empty because desc carries a description rather than presentation
