@@ -160,6 +160,8 @@ namespace CRUISE.Tests
             Assert.Equal("#ffff00", Pixel(215, 20));
             Assert.Equal("#00ffff", Pixel(265, 20));
             Assert.Equal("#ffffff", Pixel(300, 20));
+            // Nothing is written to the working folder (or a drive's root).
+            Assert.False(System.IO.File.Exists("C:\\font.txt"));
         }
 
         [Fact]

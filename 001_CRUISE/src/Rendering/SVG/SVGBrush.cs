@@ -318,10 +318,10 @@ namespace CRUISE.Rendering.SVG
             return new Point(-direction.Y, direction.X);
         }
 
-        //Saves all edges to a file
+        //Saves all edges to a file in the temp folder
         private void SaveEdges(List<List<Point>> edges)
         {
-            StreamWriter sw = new StreamWriter("C:\\font.txt");
+            StreamWriter sw = new StreamWriter(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "font.txt"));
             sw.WriteLine(edges.Count);
             for (int i = 0; i < edges.Count; i++)
             {
