@@ -33,6 +33,10 @@ namespace CRUISE.Tests
             Assert.Equal(new Vector(3, 3, 3), grid.CellCount);
             Assert.Equal(new[] { "b" }, grid[5, 5, 5]);
             Assert.Null(grid[9, 9, 9]);
+            // Boxes reaching past the grid keep to the cells inside it.
+            grid.Add("c", Cube(11, 14));
+            Assert.Equal(new[] { "c" }, grid.Query(Cube(10.5f, 20)).Distinct());
+            Assert.Equal(new[] { "a" }, grid.Query(Cube(-5, 1)));
         }
 
         [Fact]

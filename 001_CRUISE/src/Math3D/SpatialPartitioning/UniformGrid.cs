@@ -83,9 +83,11 @@ namespace CRUISE.Math3D.SpatialPartitioning {
 
         /// <summary> Returns indexes that are in the grid and encompassed by the given box </summary>
         private IEnumerable<int[]> GetIndexes(AABB region) {
-            // The region is snapped so the loops step exactly cell by cell; cells outside the grid
-            // give indices out of range.
+            // The region is snapped so the loops step exactly cell by cell, and cut to the grid so
+            // cells outside it are skipped.
             region = this.SnapToGrid(region);
+            region.Min = region.Min.Max(_Region.Min);
+            region.Max = region.Max.Min(_Region.Max);
             for (float x = region.Min.X; x < region.Max.X; x += this._CellSize.X) {
                 for (float y = region.Min.Y; y < region.Max.Y; y += this._CellSize.Y) {
                     for (float z = region.Min.Z; z < region.Max.Z; z += this._CellSize.Z) {
