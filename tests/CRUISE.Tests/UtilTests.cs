@@ -18,6 +18,8 @@ namespace CRUISE.Tests
             float[] more = { 1, -2, 3, -4, 5, -6, 7, -8 };
             sort.Sort(more);
             Assert.Equal(more.OrderBy(f => f), sort.Indices.Select(i => more[i]));
+            sort.Sort(new float[0]);
+            Assert.Empty(sort.Indices);
         }
 
         [Fact]

@@ -28,7 +28,7 @@ namespace CRUISE.Util
 		/// </summary>
 		public void Sort(byte[] data, int count, bool signed)
 		{
-			uint width = (uint)(data.Length / count);
+			uint width = count == 0 ? 0 : (uint)(data.Length / count);
 			// The indices reset only when count changes. Otherwise the previous permutation is the
 			// starting order, which the stable passes still sort correctly.
 			if (_Indices == null || _Indices.Length != count)
@@ -37,7 +37,8 @@ namespace CRUISE.Util
 				ResetIndices();
 			}
 
-			if (!CreateHistogram(data, width))
+			// Without keys, or with keys of no bytes, there is nothing to sort.
+			if (width == 0 || !CreateHistogram(data, width))
 				return;
 
 			// Counts keys whose top byte has the sign bit set. Negatives occupy the first
@@ -118,8 +119,7 @@ namespace CRUISE.Util
 		public void Sort(float[] data)
 		{
 			byte[] bytes = new byte[data.Length * 4];
-			fixed(float* ptr = data)
-				Marshal.Copy((IntPtr)ptr, bytes, 0, bytes.Length);
+			Buffer.BlockCopy(data, 0, bytes, 0, bytes.Length);
 			Sort(bytes, data.Length, true);
 		}
 
