@@ -314,6 +314,8 @@ namespace CRUISE.Tests
                 Noise saved = new Noise();
                 saved.ID = Guid.NewGuid().ToString("N");
                 saved.Module = Tree();
+                // A module assigned without Load has no ID to be cached under.
+                new Noise { Module = Tree() }.Save(file);
                 saved.Save(file);
 
                 Noise loaded = new Noise();

@@ -69,8 +69,9 @@ namespace CRUISE.Math3D.Noise
 
 			w.Close();
 
-			// Saving never replaces an existing cache entry for this ID.
-			if (!_NoiseCache.ContainsKey(ID))
+			// Saving never replaces an existing cache entry for this ID, and without an ID it
+			// caches nothing.
+			if (ID != null && !_NoiseCache.ContainsKey(ID))
 			{
 				_NoiseCache[ID] = this.Module;
 			}
