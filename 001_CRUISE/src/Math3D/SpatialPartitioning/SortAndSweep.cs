@@ -121,6 +121,7 @@ namespace CRUISE.Math3D.SpatialPartitioning
             float[] min = bounds.Min;
             float[] max = bounds.Max;
             List<SweepObject> list = new List<SweepObject>();
+            _AllObjects.Add(obj.GetHashCode(), list);
             for (int a = 0; a < axis.Length; a++)
             {
                 SweepObject sweepObject = new SweepObject(obj, min[a], true);
@@ -131,8 +132,6 @@ namespace CRUISE.Math3D.SpatialPartitioning
                 axis[a].Add(sweepObject);
                 list.Add(sweepObject);
             }
-
-            _AllObjects.Add(obj.GetHashCode(), list);
         }
 
         /// <summary>
@@ -181,9 +180,12 @@ namespace CRUISE.Math3D.SpatialPartitioning
                 foreach (OverlapResult candidate in tempresult)
                 {
                     int hashcode = candidate.GetHashCode();
-                    // After axis 0, a pair survives only if an equal hash was kept on the previous
-                    // axis; the check is by hash, not by Equals.
-                    if (!templist.ContainsKey(hashcode) && a != 0)
+                    // After axis 0, a pair survives only if an equal pair was kept on the previous
+                    // axis, looked for along the keys that probing gave pairs of this hash.
+                    int probe = hashcode;
+                    while (a != 0 && templist.ContainsKey(probe) && !templist[probe].Equals(candidate))
+                        probe++;
+                    if (!templist.ContainsKey(probe) && a != 0)
                         continue;
 
                     // Linear probing keeps distinct pairs that share a hash code, and also keeps
