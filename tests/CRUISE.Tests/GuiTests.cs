@@ -243,6 +243,14 @@ namespace CRUISE.Tests
             Assert.Equal(new[] { "Move 5,7", "Down 5,7", "Up 5,7", "Click 5,7", "Down 5,7", "Abort" }, inner.Events);
             Assert.Equal(new[] { "Move 15,17", "Up 15,17" }, other.Events);
             Assert.Empty(outer.Events);
+
+            // Two motions in one frame: the frame's relative motion is their sum.
+            MouseState state = new MouseState();
+            state.MaxPosition = new Point(100, 100);
+            state.UpdateLocation(3, 4);
+            state.UpdateLocation(5, -1);
+            Assert.Equal(new Point(8, 3), state.RelativePosition);
+            Assert.Equal(new Point(8, 3), state.AbsolutePosition);
         }
 
         [Fact]

@@ -260,14 +260,15 @@ namespace CRUISE.Input
 		}
 
 		/// <summary>
-		/// The sum is clamped to the min and max bounds. Both bounds start at (0,0), so the
-		/// position stays at the origin until MaxPosition is set.
+		/// The relative position sums the motions of the frame. The absolute sum is clamped to the
+		/// min and max bounds. Both bounds start at (0,0), so the position stays at the origin
+		/// until MaxPosition is set.
 		/// </summary>
 		public void UpdateLocation (Int32 relx, Int32 rely)
 		{
-			this._RelativePosition = new Point(relx,rely);
+			this._RelativePosition += new Point(relx,rely);
 			this._Moved = true;
-			this._AbsolutePosition += this._RelativePosition;
+			this._AbsolutePosition += new Point(relx,rely);
 			this._AbsolutePosition = this._AbsolutePosition.Max(this._MinPosition).Min(this._MaxPosition);
 		}
 		public void UpdateButton(MouseButton mouseButton, Boolean pressed)
