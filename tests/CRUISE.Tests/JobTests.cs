@@ -47,6 +47,14 @@ namespace CRUISE.Tests
             // The measured run is far under the estimate, so each run about halves the cost.
             Assert.InRange(dear.Cost, 3 * second / 2, 3 * second / 2 + second / 10);
             Assert.InRange(every.Cost, second / 2, second / 2 + second / 10);
+
+            // A "Next" job that is not ready stays queued, and runs once it is.
+            RecordingJob later = new RecordingJob { Name = "later", Log = log, Ready = false };
+            manager.AddJob(later, JobRunMode.BeforeNextFrame);
+            manager.ProcessJobs(JobRunMode.BeforeNextFrame);
+            later.Ready = true;
+            manager.ProcessJobs(JobRunMode.BeforeNextFrame);
+            Assert.True(SpinWait.SpinUntil(() => log.Contains("later"), 5000));
         }
     }
 }

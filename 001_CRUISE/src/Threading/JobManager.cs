@@ -55,15 +55,18 @@ namespace CRUISE.Threading
                     jobList.AddRange(SeperateJobQueue(_BeforeEveryFrameJobQueue));
                     break;
                 case JobRunMode.BeforeNextFrame:
+                    // A "Next" job that is not ready stays queued until it is.
+                    List<Job> waitingBefore = _BeforeNextFrameJobQueue.FindAll(j => !j.Ready);
                     jobList.AddRange(SeperateJobQueue(_BeforeNextFrameJobQueue));
-                    _BeforeNextFrameJobQueue.Clear();
+                    _BeforeNextFrameJobQueue = waitingBefore;
                     break;
                 case JobRunMode.AfterEveryFrame:
                     jobList.AddRange(SeperateJobQueue(_AfterEveryFrameJobQueue));
                     break;
                 case JobRunMode.AfterNextFrame:
+                    List<Job> waitingAfter = _AfterNextFrameJobQueue.FindAll(j => !j.Ready);
                     jobList.AddRange(SeperateJobQueue(_AfterNextFrameJobQueue));
-                    _AfterNextFrameJobQueue.Clear();
+                    _AfterNextFrameJobQueue = waitingAfter;
                     break;
             }
 
