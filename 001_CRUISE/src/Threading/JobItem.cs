@@ -15,14 +15,12 @@ namespace CRUISE.Threading
 		}
 
 		/// <summary>
-		/// Runs a batch sequentially. All jobs are marked not ready before any starts.
+		/// Runs a batch sequentially. All jobs were marked not ready when added, before any starts.
 		/// </summary>
 		public void Thread(object o)
 		{
 			_Manager.NotifyBatchStarted(this);
 			Job[] jobs = _Jobs.ToArray();
-			foreach (Job job in jobs)
-				job.Ready = false;
 			{
 				System.Diagnostics.Stopwatch w = new System.Diagnostics.Stopwatch();
 				foreach (Job job in jobs)
@@ -45,11 +43,16 @@ namespace CRUISE.Threading
 
 		/// <summary>
 		/// The batch cost is summed when jobs are added and is not updated after the jobs run.
+		/// Added jobs are marked not ready at once, so a queue processed again before this batch
+		/// starts does not hand them to a second batch.
 		/// </summary>
 		public void AddJobs(Job[] iJob)
 		{
 			foreach (Job job in iJob)
+			{
 				_Cost += job.Cost;
+				job.Ready = false;
+			}
 			_Jobs.AddRange(iJob);
 		}
 
@@ -62,6 +65,7 @@ namespace CRUISE.Threading
 		public void AddJob(Job job)
 		{
 			_Cost += job.Cost;
+			job.Ready = false;
 			_Jobs.Add(job);
 		}
 	}
