@@ -188,8 +188,12 @@ namespace CRUISE
 
             // Taking a snapshot and clearing first means delegates queued while running go to the
             // next frame instead of changing the list being looped over.
-            InvokeDelegate[] items = _DelegatesToInvoke.ToArray();
-            _DelegatesToInvoke.Clear();
+            InvokeDelegate[] items;
+            lock (_DelegatesToInvoke)
+            {
+                items = _DelegatesToInvoke.ToArray();
+                _DelegatesToInvoke.Clear();
+            }
             foreach (InvokeDelegate del in items)
             {
                 del.Invoke();
@@ -307,11 +311,12 @@ namespace CRUISE
         }
 
         /// <summary>
-        /// The list is not locked, so adding from another thread is unsynchronised with the loop.
+        /// The list is locked, so another thread may add to it while the loop takes its snapshot.
         /// </summary>
         public void Invoke(InvokeDelegate del)
         {
-            _DelegatesToInvoke.Add(del);
+            lock (_DelegatesToInvoke)
+                _DelegatesToInvoke.Add(del);
         }
 
         public static Engine Instance
