@@ -11,8 +11,10 @@ namespace CRUISE.Tests
         [Fact]
         public void LoadedScriptsFunctionsRunThroughExecute()
         {
-            // Load sends the console to a writer of its own; the runner's is put back.
-            TextWriter console = Console.Out;
+            TextWriter console = Console.Out, errors = Console.Error;
+            StringWriter output = new StringWriter(), messages = new StringWriter();
+            Console.SetOut(output);
+            Console.SetError(messages);
             try
             {
                 ScriptContext lua = new Context();
@@ -23,10 +25,16 @@ namespace CRUISE.Tests
                 Assert.Equal("hi there", lua.Execute("greet"));
                 Assert.Equal("42", lua.Execute("answer"));
                 Assert.Null(lua.Execute("broken"));
+                // Load leaves the console as it was; a chunk's result goes to it, an error to its
+                // error output.
+                Console.Write("after");
+                Assert.Equal("a chunk result" + Environment.NewLine + "after", output.ToString());
+                Assert.Contains("expected near 'return'", messages.ToString());
             }
             finally
             {
                 Console.SetOut(console);
+                Console.SetError(errors);
             }
         }
     }

@@ -32,7 +32,9 @@ namespace CRUISE.Script.Lua {
         #region ScriptContext Members
         public void Load(string src) {
             StringWriter sw = new StringWriter();
-            // Console output is redirected into a local writer for the rest of the process.
+            // Console output made while the chunk loads and runs is gathered in a local writer,
+            // and written out once the console is put back.
+            TextWriter console = Console.Out;
             Console.SetOut(sw);
             int err = Tao.Lua.Lua.luaL_loadstring(_LuaState, src);
             if (err == 0) {
@@ -41,10 +43,15 @@ namespace CRUISE.Script.Lua {
                 err = Tao.Lua.Lua.lua_pcall(_LuaState, 0, 1, 0);
             }
             Console.Out.Flush();
+            Console.SetOut(console);
+            Console.Write(sw.ToString());
             // Reads the top of the stack, which is the chunk's result or the error message (null
-            // when the chunk returns nothing), then pops it.
+            // when the chunk returns nothing), then pops it. The result is written to the console
+            // and the error message to its error output.
             String output = Tao.Lua.Lua.lua_tostring(_LuaState, -1);
             Tao.Lua.Lua.lua_pop(_LuaState, 1);
+            if (output != null)
+                (err == 0 ? Console.Out : Console.Error).WriteLine(output);
         }
 
         /// <summary>
