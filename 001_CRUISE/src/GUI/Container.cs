@@ -35,8 +35,11 @@ namespace CRUISE.GUI {
                 // A Theme child is this widget's own theme, read by Widget.Load.
                 if (n.NodeType == XmlNodeType.Element && n.Name != "Theme") {
                     // The XML element name chooses the widget type, and the child gets this
-                    // manager and this parent before it loads, so it inherits this theme.
+                    // manager and this parent before it loads, so it inherits this theme. An
+                    // element that names no widget type is skipped.
                     Widget w = Manager.CreateWidget(n.Name);
+                    if (w == null)
+                        continue;
                     w.Manager = Manager;
                     w.Parent = this;
                     w.Load((XmlElement)n);

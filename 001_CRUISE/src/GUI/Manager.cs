@@ -76,8 +76,8 @@ namespace CRUISE.GUI
             // No external DTDs or entities are fetched while parsing the layout.
             d.XmlResolver = null;
 
-            d.Load(s);
-            s.Close();
+            using (s)
+                d.Load(s);
 
             if (d.DocumentElement.Name == "Theme")
             {
