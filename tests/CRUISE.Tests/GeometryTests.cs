@@ -154,6 +154,11 @@ namespace CRUISE.Tests
             List<Point> lower = new List<Point> { new Point(2, 2), new Point(2, 8), new Point(7.5f, 8.5f), new Point(7, 2) };
             List<Point> upper = new List<Point> { new Point(2, 12), new Point(2, 18), new Point(7, 18), new Point(7.2f, 11.4f) };
             Assert.Equal(133.15f, Area(new Triangulator().Triangulate(new List<List<Point>> { b, lower, upper })), 3);
+            // Contours that do not enclose one another sort as equal, in either order.
+            TriangulatorEdgeTree parent = new TriangulatorEdgeTree(), left = new TriangulatorEdgeTree(), right = new TriangulatorEdgeTree();
+            left.Parents.Add(parent);
+            right.Parents.Add(parent);
+            Assert.Equal(new[] { -1, 1, 0, 0 }, new[] { parent.Compare(parent, left), parent.Compare(left, parent), parent.Compare(left, right), parent.Compare(right, left) });
             // Four squares, each inside the last and listed outermost first: outline, hole, island
             // and the island's hole, 400 - 324 + 256 - 196.
             List<List<Point>> nested = new List<List<Point>>();

@@ -164,7 +164,9 @@ namespace CRUISE.Util.Geometry
                 return 0;
             if (y.Parents.Contains(x))
                 return -1;
-            return 1;
+            if (x.Parents.Contains(y))
+                return 1;
+            return 0;
         }
 
         #endregion
