@@ -289,6 +289,15 @@ namespace CRUISE.Tests
             VoxelMesh loaded = new VoxelMesh();
             loaded.Load(new BinaryReader(stream));
             Assert.Equal(new byte[] { 1, 2, 0 }, new[] { loaded[0, 0, 0], loaded[-1, 0, 0], loaded[1, 0, 0] });
+            // The loaded regions mark the materials their cells hold.
+            bool[] present = new bool[3];
+            foreach (object region in GameFixture.Field<System.Collections.IDictionary>(loaded, "_Regions").Values)
+            {
+                bool[] flags = (bool[])region.GetType().GetProperty("MaterialsPresent").GetValue(region, null);
+                for (int m = 1; m < 3; m++)
+                    present[m] |= flags[m];
+            }
+            Assert.True(present[1] && present[2]);
 
             editor.Mesh = null;
             _Fixture.Frames(1);

@@ -16,8 +16,8 @@ namespace CRUISE.Rendering.Voxel {
         }
 
         /// <summary>
-        /// One flag per byte value, set whenever that value is written. It is never cleared, so
-        /// removed materials stay marked.
+        /// One flag per byte value, set whenever that value is written or loaded. It is never
+        /// cleared, so removed materials stay marked.
         /// </summary>
         private bool[] _MaterialsPresent = new bool[256];
         private int _Size;
@@ -95,6 +95,8 @@ namespace CRUISE.Rendering.Voxel {
                     for (int y = 0; y < _Size; y++) {
                         if (r.ReadBoolean()) {
                             _Data[x][y] = r.ReadBytes(_Size);
+                            foreach (byte b in _Data[x][y])
+                                _MaterialsPresent[b] = true;
                         }
                     }
                 }
