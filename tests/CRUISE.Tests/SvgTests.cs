@@ -142,7 +142,8 @@ namespace CRUISE.Tests
                 + "<path d='M 150 10 l 30\n0\t0\n20 -30 0 z' fill='#ff00ff'/>"
                 + "<path d='M200 10l30 0-15 30z' fill='#ffff00'/>"
                 + "<path d='M250 10h300e-1l-15 30z' fill='#00ffff'/>"
-                + "<path d='M290 10l20 0 0 20-20.5.5z' fill='#ffffff'/>");
+                + "<path d='M290 10l20 0 0 20-20.5.5z' fill='#ffffff'/>"
+                + "<rect x='330' y='10' width='30' height='30' rx='10' fill='#ff0000'/>");
             Assert.Equal("#ff0000", Pixel(11, 11));
             Assert.Equal("#ff0000", Pixel(38, 28));
             Assert.Equal("#0000ff", Pixel(75, 20));
@@ -160,6 +161,9 @@ namespace CRUISE.Tests
             Assert.Equal("#ffff00", Pixel(215, 20));
             Assert.Equal("#00ffff", Pixel(265, 20));
             Assert.Equal("#ffffff", Pixel(300, 20));
+            // A rect that gives only rx rounds its corners by rx both ways.
+            Assert.Equal("#000000", Pixel(331, 11));
+            Assert.Equal("#ff0000", Pixel(345, 25));
             // Nothing is written to the working folder (or a drive's root).
             Assert.False(System.IO.File.Exists("C:\\font.txt"));
         }

@@ -36,8 +36,8 @@ namespace CRUISE.Rendering.SVG.Shapes {
         }
 
         public override string GetAttribList() {
-            // Entries with "=value" carry defaults; width and height have none.
-            return "x=0,y=0,width,height,rx=0,ry=0,transform";
+            // Entries with "=value" carry defaults; width, height, rx and ry have none.
+            return "x=0,y=0,width,height,rx,ry,transform";
         }
 
         #endregion
@@ -47,8 +47,10 @@ namespace CRUISE.Rendering.SVG.Shapes {
             float y = Attribs.GetFloat("y");
             float height = Attribs.GetFloat("height");
             float width = Attribs.GetFloat("width");
-            float rx = Attribs.GetFloat("rx");
-            float ry = Attribs.GetFloat("ry");
+            // A radius that is not given takes the other's value; with neither, corners are sharp.
+            string rxs = Attribs["rx"], rys = Attribs["ry"];
+            float rx = rxs.Length > 0 ? Attribs.GetFloat("rx") : rys.Length > 0 ? Attribs.GetFloat("ry") : 0;
+            float ry = rys.Length > 0 ? Attribs.GetFloat("ry") : rx;
             // Construct Rect path similar to the code for BasicShape's render algorithm
             brush.MoveTo(new Point(x + rx, y), false);
             brush.LineTo(new Point(x + width - rx, y),false);
