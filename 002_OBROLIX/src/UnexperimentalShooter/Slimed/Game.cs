@@ -568,7 +568,6 @@ namespace OBROLIX.UnexperimentalShooter.Slimed
             {
                 axisx[i].UpdateValue();
             }
-            objectcount = _Objects.Count;
             // Dead objects' endpoints are dropped; stepping back one keeps the next entry from
             // being skipped.
             for(int i = 0; i < axisx.Count; i++) {
@@ -706,7 +705,7 @@ namespace OBROLIX.UnexperimentalShooter.Slimed
                 if (obj is Slime)
                 {
                     _DeadSlimes.Enqueue(obj as Slime);
-                    UpdateCircle(obj as Slime, _Slimes);
+                    UpdateCircle(obj, _Slimes);
                 }
                 else if (obj is Bullet)
                 {
