@@ -26,13 +26,13 @@ namespace CRUISE.SpatialPartitioning
 		/// An empty slot becomes a leaf. A leaf becomes a branch that keeps the old leaf on the
 		/// left and a new leaf on the right. A branch passes the box down to the nearer child.
 		/// </summary>
-		private Node Add(Node node, T obj, AABB aABB)
+		private Node Add(Node node, T obj, AABB box)
 		{
 			if(node == null)
 			{
 				Leaf leaf = new Leaf();
 				leaf.Data.Add(obj);
-				leaf.BoundingBox = aABB;
+				leaf.BoundingBox = box;
 
 				return leaf;
 			}
@@ -40,10 +40,10 @@ namespace CRUISE.SpatialPartitioning
 			{
 				Branch b = new Branch();
 				b.BoundingBox = node.BoundingBox;
-				b.BoundingBox.GrowToInclude(aABB);
+				b.BoundingBox.GrowToInclude(box);
 				b.Left = node;
 				Leaf leaf = new Leaf();
-				leaf.BoundingBox = aABB;
+				leaf.BoundingBox = box;
 				leaf.Data.Add(obj);
 				b.Right = leaf;
 
@@ -51,42 +51,42 @@ namespace CRUISE.SpatialPartitioning
 			}
 			Branch branch = node as Branch;
 			
-			Single distl = aABB.DistanceSquared(branch.Left.BoundingBox);
-			Single distr = aABB.DistanceSquared(branch.Right.BoundingBox);
+			Single distl = box.DistanceSquared(branch.Left.BoundingBox);
+			Single distr = box.DistanceSquared(branch.Right.BoundingBox);
 			// A negative squared distance is taken to mean overlap, so an overlapping child is
 			// chosen before a nearer one, and the left child wins when both overlap.
 			if(distl < 0)
 			{
-				branch.Left = Add(branch.Left,obj,aABB);
+				branch.Left = Add(branch.Left,obj,box);
 			}
 			else if(distr < 0)
 			{
-				branch.Right = Add(branch.Right,obj,aABB);
+				branch.Right = Add(branch.Right,obj,box);
 			}
 			else if(distl < distr)
 			{
-				branch.Left = Add(branch.Left,obj,aABB);
+				branch.Left = Add(branch.Left,obj,box);
 			}
 			else if(distr < distl)
 			{
-				branch.Right = Add(branch.Right,obj,aABB);
+				branch.Right = Add(branch.Right,obj,box);
 			}
 			else
 			{
 				//exact center, so do it for halves.
-				Vector fromL = aABB.Center - branch.Left.BoundingBox.Center;
-				if(fromL.LengthSquared < (aABB.Center - branch.Right.BoundingBox.Center).LengthSquared)
+				Vector fromL = box.Center - branch.Left.BoundingBox.Center;
+				if(fromL.LengthSquared < (box.Center - branch.Right.BoundingBox.Center).LengthSquared)
 				{
-					branch.Left = Add(branch.Left,obj,aABB);
+					branch.Left = Add(branch.Left,obj,box);
 				}
 				else
 				{
-					branch.Right = Add(branch.Right,obj,aABB);
+					branch.Right = Add(branch.Right,obj,box);
 				}
 				this.left = !this.left;
 			}
 			// Grown on the way back up, so every branch box encloses every box below it.
-			branch.BoundingBox.GrowToInclude(aABB);
+			branch.BoundingBox.GrowToInclude(box);
 			return branch;
 		}
 

@@ -46,14 +46,14 @@ namespace CRUISE.Threading
 		/// Added jobs are marked not ready at once, so a queue processed again before this batch
 		/// starts does not hand them to a second batch.
 		/// </summary>
-		public void AddJobs(Job[] iJob)
+		public void AddJobs(Job[] jobs)
 		{
-			foreach (Job job in iJob)
+			foreach (Job job in jobs)
 			{
 				_Cost += job.Cost;
 				job.Ready = false;
 			}
-			_Jobs.AddRange(iJob);
+			_Jobs.AddRange(jobs);
 		}
 
 		public long Cost

@@ -265,15 +265,15 @@ namespace CRUISE.Math3D.SpatialPartitioning
         /// Objects never added are silently ignored. IndexOf finds the marker by reference, so
         /// every update costs a linear search per axis.
         /// </summary>
-        public void Update(T obj, AABB aABB)
+        public void Update(T obj, AABB bounds)
         {
             int hash = obj.GetHashCode();
             if (!_AllObjects.ContainsKey(hash)) return;
 
             List<SweepObject> list = _AllObjects[hash];
 
-            float[] min = aABB.Min;
-            float[] max = aABB.Max;
+            float[] min = bounds.Min;
+            float[] max = bounds.Max;
 
             int listPos = 0;
             for (int a = 0; a < axis.Length; a++)

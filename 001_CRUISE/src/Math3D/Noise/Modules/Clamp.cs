@@ -58,10 +58,10 @@ namespace CRUISE.Math3D.Noise.Modules
 				return v;
 		}
 
-		public void SetBounds(double p, double p_2)
+		public void SetBounds(double lowerBound, double upperBound)
 		{
-			LowerBound = p;
-			UpperBound = p_2;
+			LowerBound = lowerBound;
+			UpperBound = upperBound;
 		}
 	}
 }
