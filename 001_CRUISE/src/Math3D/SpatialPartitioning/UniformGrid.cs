@@ -31,8 +31,7 @@ namespace CRUISE.Math3D.SpatialPartitioning {
         }
 
         private AABB SnapToGrid(AABB box) {
-            Vector min = box.Min / this._CellSize;
-            box.Min = (min).Floor() * this._CellSize;
+            box.Min = (box.Min / this._CellSize).Floor() * this._CellSize;
             box.Max = (box.Max / this._CellSize).Ceiling() * this._CellSize;
             return box;
         }

@@ -114,10 +114,8 @@ namespace CRUISE.Util.Geometry
 
 		public void NewNode(int curnode)
 		{
-			TriangulatorEdgeTree temp = nodes[curnode];
-
 			tree = new TriangulatorReflexTree();
-			masterpoints = temp.Polygon;
+			masterpoints = nodes[curnode].Polygon;
 			ids = new List<int>();
 
 			//Remove the same vectors.

@@ -93,8 +93,7 @@ namespace CRUISE.Util.Geometry
         {
             RectangleF bounds = new RectangleF();
 
-            Point p = points[0];
-            bounds = new RectangleF(p.X, points[0].Y, 0, 0);
+            bounds = new RectangleF(points[0].X, points[0].Y, 0, 0);
 
             foreach (Point pt in points)
             {

@@ -95,13 +95,12 @@ namespace CRUISE.Math3D.Noise.Modules
             // Equal input values on adjacent points make this divide by zero.
             double alpha = (sourceValue - input0) / (input1 - input0);
 
-            double output = Utility.CubicInterp(
+            return Utility.CubicInterp(
                 ControlPoints[i0].OutputValue,
                 ControlPoints[i1].OutputValue,
                 ControlPoints[i2].OutputValue,
                 ControlPoints[i3].OutputValue,
                 alpha);
-            return output;
         }
 
         public void AddControlPoint(double inputValue, double outputValue)
