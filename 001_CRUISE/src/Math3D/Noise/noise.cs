@@ -49,11 +49,11 @@ namespace CRUISE.Math3D.Noise
 			}
 
 			StreamReader f = new StreamReader(FileSystem.EasyOpen(filename, FileMode.Open));
-			BinaryReader w = new BinaryReader(f.BaseStream);
+			BinaryReader r = new BinaryReader(f.BaseStream);
 
-			_Module = Module.LoadModule(w);
+			_Module = Module.LoadModule(r);
 
-			w.Close();
+			r.Close();
 			f.Close();
 			// Cached under the ID only after a successful read.
 			_NoiseCache[id] = this.Module;
