@@ -402,25 +402,25 @@ namespace CRUISE.Util.Geometry
 
 	internal class NodeSorter : IComparer<TriangulatorEdgeTree>
 	{
-		private Dictionary<TriangulatorEdgeTree, float> leftmost = new Dictionary<TriangulatorEdgeTree, float>();
+		private Dictionary<TriangulatorEdgeTree, float> rightmost = new Dictionary<TriangulatorEdgeTree, float>();
 
 		public int Compare(TriangulatorEdgeTree x, TriangulatorEdgeTree y)
 		{
-			//Find leftmost point.
-			CalcLeftmost(x);
-			CalcLeftmost(y);
-			return leftmost[x].CompareTo(leftmost[y]);
+			//Find rightmost point.
+			CalcRightmost(x);
+			CalcRightmost(y);
+			return rightmost[x].CompareTo(rightmost[y]);
 		}
 
-		private void CalcLeftmost(TriangulatorEdgeTree y)
+		private void CalcRightmost(TriangulatorEdgeTree y)
 		{
-			if (!leftmost.ContainsKey(y))
+			if (!rightmost.ContainsKey(y))
 			{
-				float lm = float.MinValue;
+				float rm = float.MinValue;
 				foreach (Point p in y.Polygon)
-					if (p.X > lm)
-						lm = p.X;
-				leftmost[y] = lm;
+					if (p.X > rm)
+						rm = p.X;
+				rightmost[y] = rm;
 			}
 		}
 	}
