@@ -27,7 +27,7 @@ namespace CRUISE.Rendering.Entities
         {
             // Was it cached?
             if (bindings.ContainsKey(vertex.FullName))
-            { return (VertexBindInfo[])bindings[vertex.FullName]; }
+            { return bindings[vertex.FullName]; }
 
             // Otherwise, evaluate the Vertex to get the specifics
 
@@ -54,7 +54,7 @@ namespace CRUISE.Rendering.Entities
                     int gltype = 0;
                     // The match is on the short type name only, so any type named Vector, Color or
                     // Point matches. Any other tagged field type throws.
-                    switch (current.RealType.Name.ToString())
+                    switch (current.RealType.Name)
                     {
                         case "Vector":
                             count = 3;
@@ -83,7 +83,7 @@ namespace CRUISE.Rendering.Entities
 
             bindings[vertex.FullName] = info.ToArray();
 
-            return (VertexBindInfo[])bindings[vertex.FullName];
+            return bindings[vertex.FullName];
         }
 
         public VertexMemberType Type
