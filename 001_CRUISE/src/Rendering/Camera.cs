@@ -50,7 +50,6 @@ namespace CRUISE.Rendering
 
         protected override void _Render()
         {
-            var d = Debug;
         }
 
         public void ApplyCamera(RenderTarget target)
@@ -76,8 +75,6 @@ namespace CRUISE.Rendering
             // takes effect this same frame.
             if (_AutoFollow != null)
                 LookAt(_AutoFollow);
-
-            Ray sightray = new Ray(new Vector(), new Vector(0, 0, -1));
 
             // The view matrix is the inverse of the camera's world transform. Rotate by the
             // inverse rotation first, then translate by the negated location; swapping these two
@@ -110,10 +107,8 @@ namespace CRUISE.Rendering
         /// </summary>
         public void MoveToCamera(bool rotate)
         {
-            Quaternion rq = GlobalRotation;
-
             // Rotate first, then translate, so the location itself is not turned.
-            Matrix moveto = Matrix.Translate(GlobalLocation) * ((Matrix)rq);
+            Matrix moveto = Matrix.Translate(GlobalLocation) * ((Matrix)GlobalRotation);
             // Forces the homogeneous corner to 1 so the matrix built from the quaternion stays an
             // affine transform.
             moveto[3, 3] = 1;
