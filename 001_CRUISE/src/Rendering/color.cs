@@ -388,11 +388,11 @@ namespace CRUISE.Rendering
 			return String.Format("#{0}{1}{2}", ToWeb(R), ToWeb(G), ToWeb(B));
 		}
 		
-		private string ToWeb(float a)
+		private string ToWeb(float channel)
 		{
 			// Truncates instead of rounding, for example 0.502 * 255 = 128.01, which gives "80";
 			// channels outside 0..1 give wrong text.
-			return ((int)(a * 255f)).ToString("X").PadLeft(2, '0');
+			return ((int)(channel * 255f)).ToString("X").PadLeft(2, '0');
 		}
 	}
 }
