@@ -117,18 +117,18 @@ namespace CRUISE.Rendering
 		/// Needs a glyph for every character except newline, including spaces. A missing character
 		/// throws. Height is one line per row, so three lines give three times the line height.
 		/// </summary>
-		public Point GetSize(String _Text)
+		public Point GetSize(String text)
 		{
-			Point temp = new Point();
-			temp.Y += _CarriageReturnHeight;
+			Point size = new Point();
+			size.Y += _CarriageReturnHeight;
 			float longest = 0;
 			float current = 0;
 			
-			foreach(Char c in _Text)
+			foreach(Char c in text)
 			{
 				if(c == '\n')
 				{
-					temp.Y += _CarriageReturnHeight;
+					size.Y += _CarriageReturnHeight;
 					if(current > longest)
 						longest = current;
 					current = 0;
@@ -140,9 +140,9 @@ namespace CRUISE.Rendering
 			if(current > longest)
 				longest = current;
 			
-			temp.X = longest;
+			size.X = longest;
 			
-			return temp;
+			return size;
 		}
 
 		/// <summary>
@@ -204,12 +204,12 @@ namespace CRUISE.Rendering
 				Int32 verCount = br.ReadInt32();
 				for(Int32 v = 0; v < verCount; v++)
 				{
-					Vector buff = new Vector();
-					buff.X = br.ReadSingle();
-					buff.Y = br.ReadSingle();
-					buff.Z = br.ReadSingle();
+					Vector position = new Vector();
+					position.X = br.ReadSingle();
+					position.Y = br.ReadSingle();
+					position.Z = br.ReadSingle();
 					FontVertex ver = default(FontVertex);
-					ver.Position = buff;
+					ver.Position = position;
 					buf.Add(ver);
 				}
 				Int32 idxCount = br.ReadInt32();
