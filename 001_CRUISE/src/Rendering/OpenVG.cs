@@ -6,9 +6,9 @@ namespace CRUISE.Rendering {
 		private const string DllName = "OpenVG.dll";
 		
 		#region Constants
-		private const Int32 VG_MAXSHORT = 32767;
-		private const Int32 VG_MAXINT = 2147483647;
-		private const Int32 VG_MAX_ENUM = 2147483647;
+		private const Int32 VG_MAXSHORT = Int16.MaxValue;
+		private const Int32 VG_MAXINT = Int32.MaxValue;
+		private const Int32 VG_MAX_ENUM = Int32.MaxValue;
 		#endregion
 		#region Functions
 [DllImport(DllName, EntryPoint="vgGetError")]
