@@ -877,14 +877,14 @@ namespace CRUISE.Resources {
             /// and match the on-disk layout, byte order included.
             /// </summary>
             public void Copy(int size, ref object o) {
-                GCHandle pinema = GCHandle.Alloc(o, GCHandleType.Pinned);
+                GCHandle pinned = GCHandle.Alloc(o, GCHandleType.Pinned);
                 try {
                     byte[] buffer = new byte[size];
                     r.Read(buffer, 0, size);
-                    Marshal.Copy(buffer, 0, pinema.AddrOfPinnedObject(), size);
+                    Marshal.Copy(buffer, 0, pinned.AddrOfPinnedObject(), size);
                 }
                 finally {
-                    pinema.Free();
+                    pinned.Free();
                 }
             }
 
