@@ -371,7 +371,7 @@ namespace CRUISE.Resources {
             /// must come before the dispatch.
             /// </summary>
             private void ProcessTableEntry(FontTableEntry e) {
-                r.BaseStream.Seek((long)e.Offset, System.IO.SeekOrigin.Begin);
+                r.BaseStream.Seek(e.Offset, System.IO.SeekOrigin.Begin);
                 switch (e.Tag) {
                     case "glyf":
                         LoadGlyphs(e);
@@ -658,7 +658,7 @@ namespace CRUISE.Resources {
                         continue;
                     }
                     // Glyph offsets are relative to the start of the glyf table.
-                    r.BaseStream.Seek((long)(glyph.FileOffset + e.Offset), SeekOrigin.Begin);
+                    r.BaseStream.Seek(glyph.FileOffset + e.Offset, SeekOrigin.Begin);
                     LoadGlyph(glyph);
                 }
                 // Compound glyphs are joined once every glyph is read, since a component can come
@@ -683,12 +683,12 @@ namespace CRUISE.Resources {
                     LoadCompoundGlyph(g);
                     return;
                 }
-                ushort[] contourEnds = new ushort[(int)numContours];
+                ushort[] contourEnds = new ushort[numContours];
                 for (int i = 0; i < numContours; i++) {
                     contourEnds[i] = reverse(r.ReadUInt16());
                 }
                 var instructions = reverse(r.ReadUInt16());
-                r.ReadBytes((int)instructions);
+                r.ReadBytes(instructions);
                 // The point count is the last contour's end index plus one. With ends {3, 7},
                 // there are 8 points.
                 int numpoints = contourEnds[contourEnds.Length - 1] + 1;
