@@ -117,8 +117,7 @@ namespace CRUISE.Resources {
                 return null;
             }
             var stream = file.Open(filename, FileMode.Open);
-            var fontloader = new FontLoader3d();
-            var font = fontloader.LoadFont(stream);
+            var font = new FontLoader3d().LoadFont(stream);
             stream.Close();
             return font;
         }
@@ -170,8 +169,7 @@ namespace CRUISE.Resources {
                 ProcessTableEntry("vmtx");
                 ProcessTableEntry("cmap");
 
-                Font f = GenerateGlyphGeometry();
-                return f;
+                return GenerateGlyphGeometry();
             }
 
             /// <summary>

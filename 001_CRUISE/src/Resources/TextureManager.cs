@@ -100,11 +100,8 @@ namespace CRUISE.Resources
             {
                 Ilut.ilutGLBuildMipmaps();
             }
-            int w = Il.ilGetInteger(Il.IL_IMAGE_WIDTH);
-            int h = Il.ilGetInteger(Il.IL_IMAGE_HEIGHT);
-
-            T.Width = w;
-            T.Height = h;
+            T.Width = Il.ilGetInteger(Il.IL_IMAGE_WIDTH);
+            T.Height = Il.ilGetInteger(Il.IL_IMAGE_HEIGHT);
 
             return T;
         }
