@@ -125,7 +125,7 @@ namespace CRUISE.Resources {
         public class FontLoader3d {
             private FontDesc desc;
             private BinaryReader r;
-            private FontTable HeadTable = new FontTable();
+            private FontTable TableDirectory = new FontTable();
 
             private float _CurveDetail = 0.1f;
 
@@ -157,7 +157,7 @@ namespace CRUISE.Resources {
                     e.CheckSum = reverse(r.ReadUInt32());
                     e.Offset = reverse(r.ReadUInt32());
                     e.Length = reverse(r.ReadUInt32());
-                    HeadTable.Entries.Add(e);
+                    TableDirectory.Entries.Add(e);
                 }
                 ProcessTableEntry("head");
                 ProcessTableEntry("maxp");
@@ -357,7 +357,7 @@ namespace CRUISE.Resources {
             /// silently skipped.
             /// </summary>
             private void ProcessTableEntry(string id) {
-                foreach (var e in HeadTable.Entries) {
+                foreach (var e in TableDirectory.Entries) {
                     if (e.Tag == id) {
                         ProcessTableEntry(e);
                     }
