@@ -177,18 +177,18 @@ namespace CRUISE.Resources {
             /// divided by 100, the same scale AddPoint uses for vertices.
             /// </summary>
             private Font GenerateGlyphGeometry() {
-                List<Font.FontGlyph> fonts = new List<Font.FontGlyph>();
+                List<Font.FontGlyph> fontglyphs = new List<Font.FontGlyph>();
                 foreach (var g in Glyphs) {
                     var fg = new Font.FontGlyph();
                     fg.Entity = GenerateGlyphGeometry(g);
                     fg.Letter = g.Letter;
                     fg.Size = new Point(g.Width / 100f, g.Height / 100f);
-                    fonts.Add(fg);
+                    fontglyphs.Add(fg);
                 }
                 // Drops the parsed glyph array so the raw outline data can be collected once
                 // geometry exists.
                 Glyphs = null;
-                return Font.Create(fonts.ToArray());
+                return Font.Create(fontglyphs.ToArray());
             }
 
             /// <summary>
