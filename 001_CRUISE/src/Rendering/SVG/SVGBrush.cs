@@ -280,12 +280,12 @@ namespace CRUISE.Rendering.SVG
         /// Offsets the path by half the stroke width to either side, with mitred corners. Both
         /// outlines run in the path's order; for a closed path the first lies inside it.
         /// </summary>
-        private List<List<Point>> GenerateStrokeBuffers(List<Point> _FillBuffer)
+        private List<List<Point>> GenerateStrokeBuffers(List<Point> path)
         {
             // Points closer than a hundredth of a unit to the one before give no direction, and a
             // closed ring needs its start only once.
             List<Point> points = new List<Point>();
-            foreach (Point p in _FillBuffer)
+            foreach (Point p in path)
                 if (points.Count == 0 || p.DistanceSquared(points[points.Count - 1]) > 1e-4f)
                     points.Add(p);
             if (_Closed && points.Count > 2 && points[0].DistanceSquared(points[points.Count - 1]) <= 1e-4f)
