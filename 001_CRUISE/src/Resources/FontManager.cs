@@ -117,8 +117,7 @@ namespace CRUISE.Resources {
                 return null;
             }
             var stream = file.Open(filename, FileMode.Open);
-            var fontloader = new FontLoader3d();
-            var font = fontloader.LoadFont(stream);
+            var font = new FontLoader3d().LoadFont(stream);
             stream.Close();
             return font;
         }
@@ -126,7 +125,7 @@ namespace CRUISE.Resources {
         public class FontLoader3d {
             private FontDesc desc;
             private BinaryReader r;
-            private FontTable HeadTable = new FontTable();
+            private FontTable TableDirectory = new FontTable();
 
             private float _CurveDetail = 0.1f;
 
@@ -158,7 +157,7 @@ namespace CRUISE.Resources {
                     e.CheckSum = reverse(r.ReadUInt32());
                     e.Offset = reverse(r.ReadUInt32());
                     e.Length = reverse(r.ReadUInt32());
-                    HeadTable.Entries.Add(e);
+                    TableDirectory.Entries.Add(e);
                 }
                 ProcessTableEntry("head");
                 ProcessTableEntry("maxp");
@@ -170,8 +169,7 @@ namespace CRUISE.Resources {
                 ProcessTableEntry("vmtx");
                 ProcessTableEntry("cmap");
 
-                Font f = GenerateGlyphGeometry();
-                return f;
+                return GenerateGlyphGeometry();
             }
 
             /// <summary>
@@ -179,18 +177,18 @@ namespace CRUISE.Resources {
             /// divided by 100, the same scale AddPoint uses for vertices.
             /// </summary>
             private Font GenerateGlyphGeometry() {
-                List<Font.FontGlyph> fonts = new List<Font.FontGlyph>();
+                List<Font.FontGlyph> fontglyphs = new List<Font.FontGlyph>();
                 foreach (var g in Glyphs) {
                     var fg = new Font.FontGlyph();
                     fg.Entity = GenerateGlyphGeometry(g);
                     fg.Letter = g.Letter;
                     fg.Size = new Point(g.Width / 100f, g.Height / 100f);
-                    fonts.Add(fg);
+                    fontglyphs.Add(fg);
                 }
                 // Drops the parsed glyph array so the raw outline data can be collected once
                 // geometry exists.
                 Glyphs = null;
-                return Font.Create(fonts.ToArray());
+                return Font.Create(fontglyphs.ToArray());
             }
 
             /// <summary>
@@ -359,7 +357,7 @@ namespace CRUISE.Resources {
             /// silently skipped.
             /// </summary>
             private void ProcessTableEntry(string id) {
-                foreach (var e in HeadTable.Entries) {
+                foreach (var e in TableDirectory.Entries) {
                     if (e.Tag == id) {
                         ProcessTableEntry(e);
                     }
@@ -371,7 +369,7 @@ namespace CRUISE.Resources {
             /// must come before the dispatch.
             /// </summary>
             private void ProcessTableEntry(FontTableEntry e) {
-                r.BaseStream.Seek((long)e.Offset, System.IO.SeekOrigin.Begin);
+                r.BaseStream.Seek(e.Offset, System.IO.SeekOrigin.Begin);
                 switch (e.Tag) {
                     case "glyf":
                         LoadGlyphs(e);
@@ -658,7 +656,7 @@ namespace CRUISE.Resources {
                         continue;
                     }
                     // Glyph offsets are relative to the start of the glyf table.
-                    r.BaseStream.Seek((long)(glyph.FileOffset + e.Offset), SeekOrigin.Begin);
+                    r.BaseStream.Seek(glyph.FileOffset + e.Offset, SeekOrigin.Begin);
                     LoadGlyph(glyph);
                 }
                 // Compound glyphs are joined once every glyph is read, since a component can come
@@ -683,12 +681,12 @@ namespace CRUISE.Resources {
                     LoadCompoundGlyph(g);
                     return;
                 }
-                ushort[] contourEnds = new ushort[(int)numContours];
+                ushort[] contourEnds = new ushort[numContours];
                 for (int i = 0; i < numContours; i++) {
                     contourEnds[i] = reverse(r.ReadUInt16());
                 }
                 var instructions = reverse(r.ReadUInt16());
-                r.ReadBytes((int)instructions);
+                r.ReadBytes(instructions);
                 // The point count is the last contour's end index plus one. With ends {3, 7},
                 // there are 8 points.
                 int numpoints = contourEnds[contourEnds.Length - 1] + 1;
@@ -877,14 +875,14 @@ namespace CRUISE.Resources {
             /// and match the on-disk layout, byte order included.
             /// </summary>
             public void Copy(int size, ref object o) {
-                GCHandle pinema = GCHandle.Alloc(o, GCHandleType.Pinned);
+                GCHandle pinned = GCHandle.Alloc(o, GCHandleType.Pinned);
                 try {
                     byte[] buffer = new byte[size];
                     r.Read(buffer, 0, size);
-                    Marshal.Copy(buffer, 0, pinema.AddrOfPinnedObject(), size);
+                    Marshal.Copy(buffer, 0, pinned.AddrOfPinnedObject(), size);
                 }
                 finally {
-                    pinema.Free();
+                    pinned.Free();
                 }
             }
 
