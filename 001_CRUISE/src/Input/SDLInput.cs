@@ -39,8 +39,7 @@ namespace CRUISE.Input
 			{
 				// Iterates a copy so a handler may add or remove handlers, including itself,
 				// without breaking the loop.
-				IInputHandler[] temp = _Handlers.ToArray();
-				foreach (IInputHandler h in temp)
+				foreach (IInputHandler h in _Handlers.ToArray())
 					h.HandleInput(this);
 			}
 			else
@@ -593,10 +592,10 @@ namespace CRUISE.Input
 		/// </summary>
 		public bool IsKeyPressed(KeyCodes keyCodes)
 		{
-			int geesus = this.Convert(keyCodes);
+			int sdlKey = this.Convert(keyCodes);
 			// Index comes straight from Convert, e.g. KeyCodes.A gives 97, so the value must fit
 			// within the SDL key-state array.
-			return (_KeyState[geesus] != Sdl.SDL_RELEASED);
+			return (_KeyState[sdlKey] != Sdl.SDL_RELEASED);
 		}
 
 		private List<IInputHandler> _Handlers = new List<IInputHandler>();

@@ -70,7 +70,7 @@ namespace CRUISE.Input
                     pressed += kvp.Value;
             }
 
-            string newOVER = "";
+            string typed = "";
 
             foreach (char c in pressed)
             {
@@ -88,13 +88,13 @@ namespace CRUISE.Input
                             // Letters are stored in uppercase and lowered unless shift is held.
                             if (!isshift)
                                 s = s.ToLower();
-                            newOVER += s;
+                            typed += s;
                             break;
                     }
                 }
             }
 
-            Value += newOVER;
+            Value += typed;
 
             // Truncates after appending, so a long burst keeps only the first MaxLength
             // characters.
