@@ -81,8 +81,8 @@ namespace CRUISE.GUI
 
             if (d.DocumentElement.Name == "Theme")
             {
-                Theme w = new Theme();
-                w.Load(d.DocumentElement);
+                Theme theme = new Theme();
+                theme.Load(d.DocumentElement);
                 return;
             }
             else 
@@ -101,8 +101,8 @@ namespace CRUISE.GUI
         {
             // Switches to orthogonal projection only when it is off, and switches it back after
             // drawing. A caller already in orthogonal mode is left untouched.
-            bool b = Engine.Instance.Window.Camera.Orthogonal;
-            if (!b)
+            bool wasOrthogonal = Engine.Instance.Window.Camera.Orthogonal;
+            if (!wasOrthogonal)
             {
                 Engine.Instance.Window.Camera.Orthogonal = true;
                 Engine.Instance.Window.Bind();
@@ -113,7 +113,7 @@ namespace CRUISE.GUI
                 widget.OnPaint(g);
             }
             
-            if (!b)
+            if (!wasOrthogonal)
             {
                 Engine.Instance.Window.Camera.Orthogonal = false;
             }

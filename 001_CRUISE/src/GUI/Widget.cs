@@ -214,11 +214,11 @@ namespace CRUISE.GUI
 		/// </summary>
 		public virtual void Load(XmlElement element)
 		{
-			X = GetAttribute(element, "X", (int)0);
-			Y = GetAttribute(element, "Y", (int)0);
-			Width = GetAttribute(element, "Width", (int)100);
-			Height = GetAttribute(element, "Height", (int)100);
-			Visible = GetAttribute(element, "Visible", (bool)true);
+			X = GetAttribute(element, "X", 0);
+			Y = GetAttribute(element, "Y", 0);
+			Width = GetAttribute(element, "Width", 100);
+			Height = GetAttribute(element, "Height", 100);
+			Visible = GetAttribute(element, "Visible", true);
 			Anchor = GetAttribute(element, "Anchor", "Left,Top");
 			ToolTip = GetAttribute(element, "Tooltip", "");
 			_ThemeName = GetAttribute(element, "Theme", "");

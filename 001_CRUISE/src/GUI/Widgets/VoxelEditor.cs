@@ -23,7 +23,7 @@ namespace CRUISE.GUI.Widgets
 				this._Stage = null;
 				if(this._Mesh != null)
 				{
-					this._Stage = this.Target.Pipe.Add((Entity)_Mesh);
+					this._Stage = this.Target.Pipe.Add(_Mesh);
 				}
 				Invalidate();
 			}
