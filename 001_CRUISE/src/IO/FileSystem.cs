@@ -88,7 +88,7 @@ namespace CRUISE.IO
                 return wait.Stream;
             }
 
-            void _FileOpened(string s, string s1, Stream str)
+            void _FileOpened(string filename, string filetype, Stream str)
             {
                 Stream = str;
                 Event.Set();
@@ -109,9 +109,9 @@ namespace CRUISE.IO
                 return wait.ret;
             }
 
-            void _FileExists(string s, bool b)
+            void _FileExists(string filename, bool exists)
             {
-                ret = b;
+                ret = exists;
                 Event.Set();
             }
         }
@@ -224,9 +224,9 @@ namespace CRUISE.IO
             string perfectpath = Join(filename);
             if (File.Exists(perfectpath) || (mode != FileMode.Open && mode != FileMode.Truncate))
             {
-                string dir = System.IO.Path.GetFullPath(Join(filename));
-                if (!Directory.Exists(System.IO.Path.GetDirectoryName(dir)))
-                    Directory.CreateDirectory(System.IO.Path.GetDirectoryName(dir));
+                string fullpath = System.IO.Path.GetFullPath(Join(filename));
+                if (!Directory.Exists(System.IO.Path.GetDirectoryName(fullpath)))
+                    Directory.CreateDirectory(System.IO.Path.GetDirectoryName(fullpath));
                 fileOpenedDelegate(filename, "", LocalOpen(filename, mode));
             }
             else

@@ -20,8 +20,7 @@ namespace CRUISE.IO
 
         public override Entity Load(Stream stream)
         {
-            GZipStream s = new GZipStream(stream, CompressionMode.Decompress);
-            return _RealLoader.Load(s);
+            return _RealLoader.Load(new GZipStream(stream, CompressionMode.Decompress));
         }
 
         #endregion
