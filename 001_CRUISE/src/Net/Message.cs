@@ -42,8 +42,6 @@ namespace CRUISE.Net
 
         private void LoadData(Payload data) 
         {
-            MemoryStream ms = new MemoryStream();
-
             this.Data = data;
         }
 

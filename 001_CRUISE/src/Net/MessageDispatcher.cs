@@ -45,9 +45,9 @@ namespace CRUISE.Net
                 Console.WriteLine("Handler {0} not found", e.Packet.HandlerID);
         }
 
-        public void RemoveHandler(ulong _HandlerID)
+        public void RemoveHandler(ulong handlerID)
         {
-            _Handlers.Remove(_HandlerID);
+            _Handlers.Remove(handlerID);
         }
     }
 }

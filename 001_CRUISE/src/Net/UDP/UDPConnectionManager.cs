@@ -142,12 +142,12 @@ namespace CRUISE.Net.UDP
 
         #region IConnectionManager Members
 
-        public IClient Connect(IPEndPoint a)
+        public IClient Connect(IPEndPoint endpoint)
         {
-            UDPClient newclient = new UDPClient(a, this);
+            UDPClient newclient = new UDPClient(endpoint, this);
             // Add throws if this endpoint is already known, for example after it has sent a
             // datagram first.
-            _Clients.Add(a, newclient);
+            _Clients.Add(endpoint, newclient);
             OnClientConnected(newclient);
             return newclient;
         }
