@@ -19,7 +19,6 @@ namespace CRUISE.Script.Lua {
 
         public Context() {
             File.Exists("lua5.1.dll");
-            System.Collections.IDictionary dic = System.Environment.GetEnvironmentVariables();
             _LuaState = Tao.Lua.Lua.lua_open();
             Tao.Lua.Lua.luaL_openlibs(_LuaState);
         }
