@@ -73,247 +73,247 @@ namespace CRUISE.Input
 			KeyCodes result = KeyCodes.LButton;
 			switch (key)
 			{
-				case 8:
+				case Sdl.SDLK_BACKSPACE:
 					result = KeyCodes.Backspace;
 					break;
-				case 9:
+				case Sdl.SDLK_TAB:
 					result = KeyCodes.Tab;
 					break;
-				case 13:
+				case Sdl.SDLK_RETURN:
 					result = KeyCodes.Enter;
 					break;
-				case 97:
+				case Sdl.SDLK_a:
 					result = KeyCodes.A;
 					break;
-				case 98:
+				case Sdl.SDLK_b:
 					result = KeyCodes.B;
 					break;
-				case 99:
+				case Sdl.SDLK_c:
 					result = KeyCodes.C;
 					break;
-				case 100:
+				case Sdl.SDLK_d:
 					result = KeyCodes.D;
 					break;
-				case 101:
+				case Sdl.SDLK_e:
 					result = KeyCodes.E;
 					break;
-				case 102:
+				case Sdl.SDLK_f:
 					result = KeyCodes.F;
 					break;
-				case 103:
+				case Sdl.SDLK_g:
 					result = KeyCodes.G;
 					break;
-				case 104:
+				case Sdl.SDLK_h:
 					result = KeyCodes.H;
 					break;
-				case 105:
+				case Sdl.SDLK_i:
 					result = KeyCodes.I;
 					break;
-				case 106:
+				case Sdl.SDLK_j:
 					result = KeyCodes.J;
 					break;
-				case 107:
+				case Sdl.SDLK_k:
 					result = KeyCodes.K;
 					break;
-				case 108:
+				case Sdl.SDLK_l:
 					result = KeyCodes.L;
 					break;
-				case 109:
+				case Sdl.SDLK_m:
 					result = KeyCodes.M;
 					break;
-				case 110:
+				case Sdl.SDLK_n:
 					result = KeyCodes.N;
 					break;
-				case 111:
+				case Sdl.SDLK_o:
 					result = KeyCodes.O;
 					break;
-				case 112:
+				case Sdl.SDLK_p:
 					result = KeyCodes.P;
 					break;
-				case 113:
+				case Sdl.SDLK_q:
 					result = KeyCodes.Q;
 					break;
-				case 114:
+				case Sdl.SDLK_r:
 					result = KeyCodes.R;
 					break;
-				case 115:
+				case Sdl.SDLK_s:
 					result = KeyCodes.S;
 					break;
-				case 116:
+				case Sdl.SDLK_t:
 					result = KeyCodes.T;
 					break;
-				case 117:
+				case Sdl.SDLK_u:
 					result = KeyCodes.U;
 					break;
-				case 118:
+				case Sdl.SDLK_v:
 					result = KeyCodes.V;
 					break;
-				case 119:
+				case Sdl.SDLK_w:
 					result = KeyCodes.W;
 					break;
-				case 120:
+				case Sdl.SDLK_x:
 					result = KeyCodes.X;
 					break;
-				case 121:
+				case Sdl.SDLK_y:
 					result = KeyCodes.Y;
 					break;
-				case 122:
+				case Sdl.SDLK_z:
 					result = KeyCodes.Z;
 					break;
-				case 276:
+				case Sdl.SDLK_LEFT:
 					result = KeyCodes.Left;
 					break;
-				case 275:
+				case Sdl.SDLK_RIGHT:
 					result = KeyCodes.Right;
 					break;
-				case 273:
+				case Sdl.SDLK_UP:
 					result = KeyCodes.Up;
 					break;
-				case 274:
+				case Sdl.SDLK_DOWN:
 					result = KeyCodes.Down;
 					break;
-				case 27:
+				case Sdl.SDLK_ESCAPE:
 					result = KeyCodes.Escape;
 					break;
-				case 282:
+				case Sdl.SDLK_F1:
 					result = KeyCodes.F1;
 					break;
-				case 283:
+				case Sdl.SDLK_F2:
 					result = KeyCodes.F2;
 					break;
-				case 284:
+				case Sdl.SDLK_F3:
 					result = KeyCodes.F3;
 					break;
-				case 285:
+				case Sdl.SDLK_F4:
 					result = KeyCodes.F4;
 					break;
-				case 286:
+				case Sdl.SDLK_F5:
 					result = KeyCodes.F5;
 					break;
-				case 287:
+				case Sdl.SDLK_F6:
 					result = KeyCodes.F6;
 					break;
-				case 288:
+				case Sdl.SDLK_F7:
 					result = KeyCodes.F7;
 					break;
-				case 289:
+				case Sdl.SDLK_F8:
 					result = KeyCodes.F8;
 					break;
-				case 290:
+				case Sdl.SDLK_F9:
 					result = KeyCodes.F9;
 					break;
-				case 291:
+				case Sdl.SDLK_F10:
 					result = KeyCodes.F10;
 					break;
-				case 48:
+				case Sdl.SDLK_0:
 					result = KeyCodes.D0;
 					break;
-				case 49:
+				case Sdl.SDLK_1:
 					result = KeyCodes.D1;
 					break;
-				case 50:
+				case Sdl.SDLK_2:
 					result = KeyCodes.D2;
 					break;
-				case 51:
+				case Sdl.SDLK_3:
 					result = KeyCodes.D3;
 					break;
-				case 52:
+				case Sdl.SDLK_4:
 					result = KeyCodes.D4;
 					break;
-				case 53:
+				case Sdl.SDLK_5:
 					result = KeyCodes.D5;
 					break;
-				case 54:
+				case Sdl.SDLK_6:
 					result = KeyCodes.D6;
 					break;
-				case 55:
+				case Sdl.SDLK_7:
 					result = KeyCodes.D7;
 					break;
-				case 56:
+				case Sdl.SDLK_8:
 					result = KeyCodes.D8;
 					break;
-				case 57:
+				case Sdl.SDLK_9:
 					result = KeyCodes.D9;
 					break;
-				case 292:
+				case Sdl.SDLK_F11:
 					result = KeyCodes.F11;
 					break;
-				case 293:
+				case Sdl.SDLK_F12:
 					result = KeyCodes.F12;
 					break;
-				case 304:
+				case Sdl.SDLK_LSHIFT:
 					result = KeyCodes.LeftShift;
 					break;
-				case 303:
+				case Sdl.SDLK_RSHIFT:
 					result = KeyCodes.RightShift;
 					break;
-				case 306:
+				case Sdl.SDLK_LCTRL:
 					result = KeyCodes.LeftControl;
 					break;
-				case 305:
+				case Sdl.SDLK_RCTRL:
 					result = KeyCodes.RightControl;
 					break;
-				case 46:
+				case Sdl.SDLK_PERIOD:
 					result = KeyCodes.Period;
 					break;
-				case 44:
+				case Sdl.SDLK_COMMA:
 					result = KeyCodes.Comma;
 					break;
-				case 278:
+				case Sdl.SDLK_HOME:
 					result = KeyCodes.Home;
 					break;
-				case 280:
+				case Sdl.SDLK_PAGEUP:
 					result = KeyCodes.PageUp;
 					break;
-				case 281:
+				case Sdl.SDLK_PAGEDOWN:
 					result = KeyCodes.PageDown;
 					break;
-				case 279:
+				case Sdl.SDLK_END:
 					result = KeyCodes.End;
 					break;
-				case 59:
+				case Sdl.SDLK_SEMICOLON:
 					result = KeyCodes.Semicolon;
 					break;
-				case 45:
+				case Sdl.SDLK_MINUS:
 					result = KeyCodes.Subtract;
 					break;
-				case 43:
+				case Sdl.SDLK_PLUS:
 					result = KeyCodes.Add;
 					break;
-				case 127:
+				case Sdl.SDLK_DELETE:
 					result = KeyCodes.Delete;
 					break;
-				case 277:
+				case Sdl.SDLK_INSERT:
 					result = KeyCodes.Insert;
 					break;
-				case 308:
+				case Sdl.SDLK_LALT:
 					result = KeyCodes.LeftAlt;
 					break;
-				case 307:
+				case Sdl.SDLK_RALT:
 					result = KeyCodes.RightAlt;
 					break;
-				case 32:
+				case Sdl.SDLK_SPACE:
 					result = KeyCodes.Space;
 					break;
-				case 96:
+				case Sdl.SDLK_BACKQUOTE:
 					result = KeyCodes.Tilde;
 					break;
-				case 91:
+				case Sdl.SDLK_LEFTBRACKET:
 					result = KeyCodes.OpenBracket;
 					break;
-				case 93:
+				case Sdl.SDLK_RIGHTBRACKET:
 					result = KeyCodes.CloseBracket;
 					break;
-				case 61:
+				case Sdl.SDLK_EQUALS:
 					result = KeyCodes.Plus;
 					break;
-				case 47:
+				case Sdl.SDLK_SLASH:
 					result = KeyCodes.QuestionMark;
 					break;
-				case 39:
+				case Sdl.SDLK_QUOTE:
 					result = KeyCodes.Quotes;
 					break;
-				case 92:
+				case Sdl.SDLK_BACKSLASH:
 					result = KeyCodes.Backslash;
 					break;
 			}
@@ -329,247 +329,247 @@ namespace CRUISE.Input
 			switch (key)
 			{
 				case KeyCodes.A:
-					result = 97;
+					result = Sdl.SDLK_a;
 					break;
 				case KeyCodes.B:
-					result = 98;
+					result = Sdl.SDLK_b;
 					break;
 				case KeyCodes.C:
-					result = 99;
+					result = Sdl.SDLK_c;
 					break;
 				case KeyCodes.D:
-					result = 100;
+					result = Sdl.SDLK_d;
 					break;
 				case KeyCodes.E:
-					result = 101;
+					result = Sdl.SDLK_e;
 					break;
 				case KeyCodes.F:
-					result = 102;
+					result = Sdl.SDLK_f;
 					break;
 				case KeyCodes.G:
-					result = 103;
+					result = Sdl.SDLK_g;
 					break;
 				case KeyCodes.H:
-					result = 104;
+					result = Sdl.SDLK_h;
 					break;
 				case KeyCodes.I:
-					result = 105;
+					result = Sdl.SDLK_i;
 					break;
 				case KeyCodes.J:
-					result = 106;
+					result = Sdl.SDLK_j;
 					break;
 				case KeyCodes.K:
-					result = 107;
+					result = Sdl.SDLK_k;
 					break;
 				case KeyCodes.L:
-					result = 108;
+					result = Sdl.SDLK_l;
 					break;
 				case KeyCodes.M:
-					result = 109;
+					result = Sdl.SDLK_m;
 					break;
 				case KeyCodes.N:
-					result = 110;
+					result = Sdl.SDLK_n;
 					break;
 				case KeyCodes.O:
-					result = 111;
+					result = Sdl.SDLK_o;
 					break;
 				case KeyCodes.P:
-					result = 112;
+					result = Sdl.SDLK_p;
 					break;
 				case KeyCodes.Q:
-					result = 113;
+					result = Sdl.SDLK_q;
 					break;
 				case KeyCodes.R:
-					result = 114;
+					result = Sdl.SDLK_r;
 					break;
 				case KeyCodes.S:
-					result = 115;
+					result = Sdl.SDLK_s;
 					break;
 				case KeyCodes.T:
-					result = 116;
+					result = Sdl.SDLK_t;
 					break;
 				case KeyCodes.U:
-					result = 117;
+					result = Sdl.SDLK_u;
 					break;
 				case KeyCodes.V:
-					result = 118;
+					result = Sdl.SDLK_v;
 					break;
 				case KeyCodes.W:
-					result = 119;
+					result = Sdl.SDLK_w;
 					break;
 				case KeyCodes.X:
-					result = 120;
+					result = Sdl.SDLK_x;
 					break;
 				case KeyCodes.Y:
-					result = 121;
+					result = Sdl.SDLK_y;
 					break;
 				case KeyCodes.Z:
-					result = 122;
+					result = Sdl.SDLK_z;
 					break;
 				case KeyCodes.Left:
-					result = 276;
+					result = Sdl.SDLK_LEFT;
 					break;
 				case KeyCodes.Right:
-					result = 275;
+					result = Sdl.SDLK_RIGHT;
 					break;
 				case KeyCodes.Up:
-					result = 273;
+					result = Sdl.SDLK_UP;
 					break;
 				case KeyCodes.Down:
-					result = 274;
+					result = Sdl.SDLK_DOWN;
 					break;
 				case KeyCodes.Escape:
-					result = 27;
+					result = Sdl.SDLK_ESCAPE;
 					break;
 				case KeyCodes.F1:
-					result = 282;
+					result = Sdl.SDLK_F1;
 					break;
 				case KeyCodes.F2:
-					result = 283;
+					result = Sdl.SDLK_F2;
 					break;
 				case KeyCodes.F3:
-					result = 284;
+					result = Sdl.SDLK_F3;
 					break;
 				case KeyCodes.F4:
-					result = 285;
+					result = Sdl.SDLK_F4;
 					break;
 				case KeyCodes.F5:
-					result = 286;
+					result = Sdl.SDLK_F5;
 					break;
 				case KeyCodes.F6:
-					result = 287;
+					result = Sdl.SDLK_F6;
 					break;
 				case KeyCodes.F7:
-					result = 288;
+					result = Sdl.SDLK_F7;
 					break;
 				case KeyCodes.F8:
-					result = 289;
+					result = Sdl.SDLK_F8;
 					break;
 				case KeyCodes.F9:
-					result = 290;
+					result = Sdl.SDLK_F9;
 					break;
 				case KeyCodes.F10:
-					result = 291;
+					result = Sdl.SDLK_F10;
 					break;
 				case KeyCodes.D0:
-					result = 48;
+					result = Sdl.SDLK_0;
 					break;
 				case KeyCodes.D1:
-					result = 49;
+					result = Sdl.SDLK_1;
 					break;
 				case KeyCodes.D2:
-					result = 50;
+					result = Sdl.SDLK_2;
 					break;
 				case KeyCodes.D3:
-					result = 51;
+					result = Sdl.SDLK_3;
 					break;
 				case KeyCodes.D4:
-					result = 52;
+					result = Sdl.SDLK_4;
 					break;
 				case KeyCodes.D5:
-					result = 53;
+					result = Sdl.SDLK_5;
 					break;
 				case KeyCodes.D6:
-					result = 54;
+					result = Sdl.SDLK_6;
 					break;
 				case KeyCodes.D7:
-					result = 55;
+					result = Sdl.SDLK_7;
 					break;
 				case KeyCodes.D8:
-					result = 56;
+					result = Sdl.SDLK_8;
 					break;
 				case KeyCodes.D9:
-					result = 57;
+					result = Sdl.SDLK_9;
 					break;
 				case KeyCodes.F11:
-					result = 292;
+					result = Sdl.SDLK_F11;
 					break;
 				case KeyCodes.F12:
-					result = 293;
+					result = Sdl.SDLK_F12;
 					break;
 				case KeyCodes.Enter:
-					result = 13;
+					result = Sdl.SDLK_RETURN;
 					break;
 				case KeyCodes.Tab:
-					result = 9;
+					result = Sdl.SDLK_TAB;
 					break;
 				case KeyCodes.LeftShift:
-					result = 304;
+					result = Sdl.SDLK_LSHIFT;
 					break;
 				case KeyCodes.RightShift:
-					result = 303;
+					result = Sdl.SDLK_RSHIFT;
 					break;
 				case KeyCodes.LeftControl:
-					result = 306;
+					result = Sdl.SDLK_LCTRL;
 					break;
 				case KeyCodes.RightControl:
-					result = 305;
+					result = Sdl.SDLK_RCTRL;
 					break;
 				case KeyCodes.Period:
-					result = 46;
+					result = Sdl.SDLK_PERIOD;
 					break;
 				case KeyCodes.Comma:
-					result = 44;
+					result = Sdl.SDLK_COMMA;
 					break;
 				case KeyCodes.Home:
-					result = 278;
+					result = Sdl.SDLK_HOME;
 					break;
 				case KeyCodes.PageUp:
-					result = 280;
+					result = Sdl.SDLK_PAGEUP;
 					break;
 				case KeyCodes.PageDown:
-					result = 281;
+					result = Sdl.SDLK_PAGEDOWN;
 					break;
 				case KeyCodes.End:
-					result = 279;
+					result = Sdl.SDLK_END;
 					break;
 				case KeyCodes.Semicolon:
-					result = 59;
+					result = Sdl.SDLK_SEMICOLON;
 					break;
 				case KeyCodes.Subtract:
-					result = 45;
+					result = Sdl.SDLK_MINUS;
 					break;
 				case KeyCodes.Add:
-					result = 43;
+					result = Sdl.SDLK_PLUS;
 					break;
 				case KeyCodes.Backspace:
-					result = 8;
+					result = Sdl.SDLK_BACKSPACE;
 					break;
 				case KeyCodes.Delete:
-					result = 127;
+					result = Sdl.SDLK_DELETE;
 					break;
 				case KeyCodes.Insert:
-					result = 277;
+					result = Sdl.SDLK_INSERT;
 					break;
 				case KeyCodes.LeftAlt:
-					result = 308;
+					result = Sdl.SDLK_LALT;
 					break;
 				case KeyCodes.RightAlt:
-					result = 307;
+					result = Sdl.SDLK_RALT;
 					break;
 				case KeyCodes.Space:
-					result = 32;
+					result = Sdl.SDLK_SPACE;
 					break;
 				case KeyCodes.Tilde:
-					result = 96;
+					result = Sdl.SDLK_BACKQUOTE;
 					break;
 				case KeyCodes.OpenBracket:
-					result = 91;
+					result = Sdl.SDLK_LEFTBRACKET;
 					break;
 				case KeyCodes.CloseBracket:
-					result = 93;
+					result = Sdl.SDLK_RIGHTBRACKET;
 					break;
 				case KeyCodes.Plus:
-					result = 61;
+					result = Sdl.SDLK_EQUALS;
 					break;
 				case KeyCodes.QuestionMark:
-					result = 47;
+					result = Sdl.SDLK_SLASH;
 					break;
 				case KeyCodes.Quotes:
-					result = 39;
+					result = Sdl.SDLK_QUOTE;
 					break;
 				case KeyCodes.Backslash:
-					result = 92;
+					result = Sdl.SDLK_BACKSLASH;
 					break;
 			}
 			return result;
