@@ -16,39 +16,39 @@ namespace CRUISE.Input
 
         public TextInput()
         {
-            A(KeyCodes.A, "A");
-            A(KeyCodes.B, "B");
-            A(KeyCodes.C, "C");
-            A(KeyCodes.D, "D");
-            A(KeyCodes.E, "E");
-            A(KeyCodes.F, "F");
-            A(KeyCodes.G, "G");
-            A(KeyCodes.H, "H");
-            A(KeyCodes.I, "I");
-            A(KeyCodes.J, "J");
-            A(KeyCodes.K, "K");
-            A(KeyCodes.L, "L");
-            A(KeyCodes.M, "M");
-            A(KeyCodes.N, "N");
-            A(KeyCodes.O, "O");
-            A(KeyCodes.P, "P");
-            A(KeyCodes.Q, "Q");
-            A(KeyCodes.R, "R");
-            A(KeyCodes.S, "S");
-            A(KeyCodes.T, "T");
-            A(KeyCodes.U, "U");
-            A(KeyCodes.V, "V");
-            A(KeyCodes.W, "W");
-            A(KeyCodes.X, "X");
-            A(KeyCodes.Y, "Y");
-            A(KeyCodes.Z, "Z");
+            AddKey(KeyCodes.A, "A");
+            AddKey(KeyCodes.B, "B");
+            AddKey(KeyCodes.C, "C");
+            AddKey(KeyCodes.D, "D");
+            AddKey(KeyCodes.E, "E");
+            AddKey(KeyCodes.F, "F");
+            AddKey(KeyCodes.G, "G");
+            AddKey(KeyCodes.H, "H");
+            AddKey(KeyCodes.I, "I");
+            AddKey(KeyCodes.J, "J");
+            AddKey(KeyCodes.K, "K");
+            AddKey(KeyCodes.L, "L");
+            AddKey(KeyCodes.M, "M");
+            AddKey(KeyCodes.N, "N");
+            AddKey(KeyCodes.O, "O");
+            AddKey(KeyCodes.P, "P");
+            AddKey(KeyCodes.Q, "Q");
+            AddKey(KeyCodes.R, "R");
+            AddKey(KeyCodes.S, "S");
+            AddKey(KeyCodes.T, "T");
+            AddKey(KeyCodes.U, "U");
+            AddKey(KeyCodes.V, "V");
+            AddKey(KeyCodes.W, "W");
+            AddKey(KeyCodes.X, "X");
+            AddKey(KeyCodes.Y, "Y");
+            AddKey(KeyCodes.Z, "Z");
 
             // Backspace is stored as a control character so it can pass through the same
             // pressed-key string as the letters.
-            A(KeyCodes.Backspace, "\x08");
+            AddKey(KeyCodes.Backspace, "\x08");
         }
 
-        private void A(KeyCodes key, string s)
+        private void AddKey(KeyCodes key, string s)
         {
             _chars[key] = s;
         }
