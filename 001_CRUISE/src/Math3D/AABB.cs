@@ -257,16 +257,16 @@ namespace CRUISE.Math3D {
             return s.Intersects(this);
         }
 
-        public float Distance(QuadraticSpline box) {
-            return box.Distance(this);
+        public float Distance(QuadraticSpline s) {
+            return s.Distance(this);
         }
 
-        public float DistanceSquared(QuadraticSpline box) {
-            return box.DistanceSquared(this);
+        public float DistanceSquared(QuadraticSpline s) {
+            return s.DistanceSquared(this);
         }
 
-        public Vector Collides(QuadraticSpline box) {
-            return -box.Collides(this);
+        public Vector Collides(QuadraticSpline s) {
+            return -s.Collides(this);
         }
 
         #endregion

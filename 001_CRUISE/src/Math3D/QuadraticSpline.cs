@@ -187,8 +187,8 @@ namespace CRUISE.Math3D {
             return (float)Math.Sqrt(DistanceSquared(point));
         }
 
-        public Vector Collides(Vector box) {
-            return Nearest(p => box - p);
+        public Vector Collides(Vector point) {
+            return Nearest(p => point - p);
         }
 
         public bool Intersects(QuadraticSpline s) {

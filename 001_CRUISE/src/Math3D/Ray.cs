@@ -377,9 +377,9 @@ namespace CRUISE.Math3D
         /// Offset from the ray's nearest point to the given one; points behind the origin are
         /// measured from the origin.
         /// </summary>
-        public Vector Collides(Vector box)
+        public Vector Collides(Vector point)
         {
-            return Nearest(_Origin, _Direction, float.PositiveInfinity, box, Vector.Zero, 0);
+            return Nearest(_Origin, _Direction, float.PositiveInfinity, point, Vector.Zero, 0);
         }
         public bool Intersects(QuadraticSpline s)
         {
