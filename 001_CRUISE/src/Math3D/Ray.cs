@@ -98,7 +98,7 @@ namespace CRUISE.Math3D
         {
             // Per axis, Quadrant holds 1 when the origin is below Min, 0 when above Max and 2 when
             // between them.
-            byte WhichPlane = 1;
+            byte Left = 1;
             byte Right = 0;
             byte Middle = 2;
             bool Inside = true;
@@ -121,7 +121,7 @@ namespace CRUISE.Math3D
                 //If the ray starts out on the left...
 		        if (rayOrigin[i] < minArray[i])
 		        {
-			        Quadrant[i] = WhichPlane;
+			        Quadrant[i] = Left;
 			        CandidatePlane[i] = minArray[i];
 			        Inside = false; 
 		        }
@@ -265,9 +265,9 @@ namespace CRUISE.Math3D
         /// </summary>
         public bool Intersects(VoxelMesh v)
         {
-            Vector start = new Vector();
-            Vector end = new Vector();
-            return v.Intersects(this, ref start, ref end);
+            Vector hitpoint = new Vector();
+            Vector voxel = new Vector();
+            return v.Intersects(this, ref hitpoint, ref voxel);
         }
         public bool Intersects(VoxelMesh v, ref Vector hitpoint, ref Vector voxel)
         {
