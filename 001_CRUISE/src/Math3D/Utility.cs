@@ -199,15 +199,15 @@ namespace CRUISE.Math3D
             float sx, sy;
             sx = (bx - ax);
             sy = (by - ay);
-            bool bool1;
-            bool1 = (sx * (py - by) - sy * (px - bx) >= 0.0d);
+            bool sideOfAB;
+            sideOfAB = (sx * (py - by) - sy * (px - bx) >= 0.0d);
             sx = (cx - bx);
             sy = (cy - by);
-            if (sx * (py - cy) - sy * (px - cx) >= 0.0d != bool1)
+            if (sx * (py - cy) - sy * (px - cx) >= 0.0d != sideOfAB)
                 return false;
             sx = (ax - cx);
             sy = (ay - cy);
-            if (sx * (py - ay) - sy * (px - ax) >= 0.0d != bool1)
+            if (sx * (py - ay) - sy * (px - ax) >= 0.0d != sideOfAB)
                 return false;
             return true;
         }
