@@ -667,8 +667,8 @@ namespace CRUISE.Math3D
 		public Vector Normalize()
 		{
 			// Returns a normalized copy instead of self-normalizing.
-			float length = 1f / Length;
-			return this * length;
+			float invLength = 1f / Length;
+			return this * invLength;
 		}
 		
 		/// <summary>
@@ -677,10 +677,10 @@ namespace CRUISE.Math3D
 		public void NormalizeSelf()
 		{
 			// As in Normalize, a zero-length vector turns into NaN here.
-			float length = 1f / Length;
-			X *= length;
-			Y *= length;
-			Z *= length;
+			float invLength = 1f / Length;
+			X *= invLength;
+			Y *= invLength;
+			Z *= invLength;
 		}
 		
 		/// <summary>
