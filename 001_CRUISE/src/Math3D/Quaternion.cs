@@ -284,35 +284,30 @@ namespace CRUISE.Math3D
         /// </summary>
         public static implicit operator Matrix(Quaternion l)
         {
-            Matrix m;
-
             float xx = 2.0f * (l.X * l.X);
             float yy = 2.0f * (l.Y * l.Y);
             float zz = 2.0f * (l.Z * l.Z);
-            // Despite the name, this is W*Z; it is doubled into xz2 below.
-            float xz = l.W * l.Z;
+            float wz = l.W * l.Z;
             float xy = 2.0f * l.X * l.Y;
-            float xza = 2.0f * l.X * l.Z;
-            float xz2 = 2.0f * xz;
-            float xyw = 2.0f * l.W * l.Y;
-            float yzx = 2.0f * l.Y * l.Z;
+            float xz = 2.0f * l.X * l.Z;
+            float wz2 = 2.0f * wz;
+            float wy = 2.0f * l.W * l.Y;
+            float yz = 2.0f * l.Y * l.Z;
             float xw = 2.0f * l.W * l.X;
             float[] mat = new float[16];
 
             mat[0] = 1.0f - yy - zz;
-            mat[1] = xy - xz2;
-            mat[2] = xza + xyw;
-            mat[4] = xy + xz2;
+            mat[1] = xy - wz2;
+            mat[2] = xz + wy;
+            mat[4] = xy + wz2;
             mat[5] = 1.0f - xx - zz;
-            mat[6] = yzx - xw;
-            mat[8] = xza - xyw;
-            mat[9] = yzx + xw;
+            mat[6] = yz - xw;
+            mat[8] = xz - wy;
+            mat[9] = yz + xw;
             mat[10] = 1.0f - xx - yy;
             mat[15] = 1.0f;
 
-            m = new Matrix(mat);
-
-            return m;
+            return new Matrix(mat);
         }
 
 		/// <summary>
