@@ -128,20 +128,20 @@ namespace CRUISE.Math3D
 		/// Signed angle from this point's direction to the other's; the sign comes from the 2D
 		/// cross product.
 		/// </summary>
-		public Angle AngleTo(Point _Location)
+		public Angle AngleTo(Point location)
 		{
-			if (this.Equals(_Location))
+			if (this.Equals(location))
 				return new Angle(0, false);
 
             // Dot of unit vectors gives the cosine; rounding past 1 or a zero length makes Acos
             // return NaN.
-            Angle retval = new Angle((float)Math.Acos(this.Normalize().Dot(_Location.Normalize())), false);
+            Angle retval = new Angle((float)Math.Acos(this.Normalize().Dot(location.Normalize())), false);
 
 			// float.Equals holds for NaN, so the fallback runs: parallel vectors are 0 or 180
 			// degrees apart, as the sign of the dot says.
 			if (retval.Degrees.Equals(float.NaN))
 			{
-				if (Dot(_Location) < 0)
+				if (Dot(location) < 0)
 				{
 					retval.Degrees = 180;
 				}
@@ -153,12 +153,11 @@ namespace CRUISE.Math3D
 
 			// Positive cross means counter-clockwise, e.g. (1,0) to (0,1) gives 1 and a positive
 			// angle.
-			float Cross = X * _Location.Y - Y * _Location.X;
+			float Cross = X * location.Y - Y * location.X;
 
 			if (Cross != 0.0f)
 			{
-				int i = Math.Sign(Cross);
-				retval *= i;
+				retval *= Math.Sign(Cross);
 			}
 			return retval;
 		}
