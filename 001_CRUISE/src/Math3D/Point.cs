@@ -217,8 +217,7 @@ namespace CRUISE.Math3D
             float l = (1.0f - t);
             float l2 = l * l;
             float t2 = t * t;
-            Point Point = this * l2 + Control * ( 2.0f * t * l ) + End * t2;
-            return Point;
+            return this * l2 + Control * ( 2.0f * t * l ) + End * t2;
         }
 
         /// <summary>
@@ -227,11 +226,10 @@ namespace CRUISE.Math3D
         public Point CubicInterpolate(Point Control1, Point Control2, Point End, float t)
         {
             float l = (1.0f - t);
-            float l32 = l * l;
-            float l33 = l * l * l;
+            float l2 = l * l;
+            float l3 = l * l * l;
             float t2 = t * t;
-            Point Point = this * l33 + Control1*(3.0f * t * l32) + 3.0f * t * t * l * Control2 + End * t2 * t;
-            return Point;
+            return this * l3 + Control1*(3.0f * t * l2) + 3.0f * t * t * l * Control2 + End * t2 * t;
         }
 	}
 }
