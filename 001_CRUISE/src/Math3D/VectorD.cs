@@ -390,8 +390,8 @@ namespace CRUISE.Math3D
 			s = s.Replace(" ", "");
 			if (s.StartsWith("<"))
 				s = s.TrimStart('<').TrimEnd('>');
-			string[] h = s.Split(',');
-			return new VectorD(double.Parse(h[0]), double.Parse(h[1]), double.Parse(h[2]));
+			string[] nums = s.Split(',');
+			return new VectorD(double.Parse(nums[0]), double.Parse(nums[1]), double.Parse(nums[2]));
 		}
 
 		/// <summary>
