@@ -128,20 +128,20 @@ namespace CRUISE.Math3D
 		/// Signed angle from this point's direction to the other's; the sign comes from the 2D
 		/// cross product.
 		/// </summary>
-		public Angle AngleTo(Point _Location)
+		public Angle AngleTo(Point location)
 		{
-			if (this.Equals(_Location))
+			if (this.Equals(location))
 				return new Angle(0, false);
 
             // Dot of unit vectors gives the cosine; rounding past 1 or a zero length makes Acos
             // return NaN.
-            Angle retval = new Angle((float)Math.Acos(this.Normalize().Dot(_Location.Normalize())), false);
+            Angle retval = new Angle((float)Math.Acos(this.Normalize().Dot(location.Normalize())), false);
 
 			// float.Equals holds for NaN, so the fallback runs: parallel vectors are 0 or 180
 			// degrees apart, as the sign of the dot says.
 			if (retval.Degrees.Equals(float.NaN))
 			{
-				if (Dot(_Location) < 0)
+				if (Dot(location) < 0)
 				{
 					retval.Degrees = 180;
 				}
@@ -153,12 +153,11 @@ namespace CRUISE.Math3D
 
 			// Positive cross means counter-clockwise, e.g. (1,0) to (0,1) gives 1 and a positive
 			// angle.
-			float Cross = X * _Location.Y - Y * _Location.X;
+			float Cross = X * location.Y - Y * location.X;
 
 			if (Cross != 0.0f)
 			{
-				int i = Math.Sign(Cross);
-				retval *= i;
+				retval *= Math.Sign(Cross);
 			}
 			return retval;
 		}
@@ -218,8 +217,7 @@ namespace CRUISE.Math3D
             float l = (1.0f - t);
             float l2 = l * l;
             float t2 = t * t;
-            Point Point = this * l2 + Control * ( 2.0f * t * l ) + End * t2;
-            return Point;
+            return this * l2 + Control * ( 2.0f * t * l ) + End * t2;
         }
 
         /// <summary>
@@ -228,11 +226,10 @@ namespace CRUISE.Math3D
         public Point CubicInterpolate(Point Control1, Point Control2, Point End, float t)
         {
             float l = (1.0f - t);
-            float l32 = l * l;
-            float l33 = l * l * l;
+            float l2 = l * l;
+            float l3 = l * l * l;
             float t2 = t * t;
-            Point Point = this * l33 + Control1*(3.0f * t * l32) + 3.0f * t * t * l * Control2 + End * t2 * t;
-            return Point;
+            return this * l3 + Control1*(3.0f * t * l2) + 3.0f * t * t * l * Control2 + End * t2 * t;
         }
 	}
 }
